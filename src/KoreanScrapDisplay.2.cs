@@ -9,7 +9,7 @@ using UnityEngine;
 
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 {
-    private static IEnumerable<CodeInstruction> ModernPagesTranspiler(IEnumerable<CodeInstruction> instructions)
+    private static IEnumerable<CodeInstruction> VanillaMenuLiteralTranspiler(IEnumerable<CodeInstruction> instructions)
     {
         foreach (CodeInstruction instruction in instructions)
         {
@@ -22,7 +22,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         }
     }
 
-    private static IEnumerable<CodeInstruction> TerminalLiteralTranspiler(IEnumerable<CodeInstruction> instructions)
+    private static IEnumerable<CodeInstruction> MenuKeybindTranspiler(IEnumerable<CodeInstruction> instructions)
     {
         FieldInfo controlNameField = AccessTools.Field(typeof(RemappableKey), nameof(RemappableKey.ControlName));
         MethodInfo translateMethod = AccessTools.Method(typeof(ScrapDisplayPlugin), nameof(TranslateVanillaMenuText));
@@ -40,7 +40,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         }
     }
 
-    private static IEnumerable<CodeInstruction> GameplayTranspiler(IEnumerable<CodeInstruction> instructions)
+    private static IEnumerable<CodeInstruction> GameplayLiteralTranspiler(IEnumerable<CodeInstruction> instructions)
     {
         foreach (CodeInstruction instruction in instructions)
         {
@@ -53,7 +53,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         }
     }
 
-    private static IEnumerable<CodeInstruction> PlayerLevelNameTranspiler(IEnumerable<CodeInstruction> instructions)
+    private static IEnumerable<CodeInstruction> GameplayRankTranspiler(IEnumerable<CodeInstruction> instructions)
     {
         FieldInfo levelNameField = AccessTools.Field(typeof(PlayerLevel), nameof(PlayerLevel.levelName));
         MethodInfo translateMethod = AccessTools.Method(typeof(ScrapDisplayPlugin), nameof(TranslateGameplayRankName));
@@ -84,7 +84,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         }
     }
 
-    private static IEnumerable<CodeInstruction> FormatterMethodsTranspiler(
+    private static IEnumerable<CodeInstruction> FormatterLayoutTranspiler(
         IEnumerable<CodeInstruction> instructions,
         MethodBase __originalMethod)
     {
@@ -128,7 +128,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         }
     }
 
-    private static IEnumerable<CodeInstruction> BaconTerminalPadTranspiler(
+    private static IEnumerable<CodeInstruction> BaconTableTranspiler(
         IEnumerable<CodeInstruction> instructions,
         MethodBase __originalMethod)
     {

@@ -19,6 +19,10 @@ using UnityEngine.UI;
 using System.Runtime.CompilerServices;
 
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
+    static ScrapDisplayPlugin instance;
+    static PlayerControllerB imperiumHiddenCursorOwner;
+    static Regex hudPattern;
+
     void Awake() {
         instance = this;
         using(Stream stream = base.GetType().Assembly.GetManifestResourceStream("MoonDescriptions.tsv"))
@@ -244,9 +248,9 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
     static IEnumerable<CodeInstruction> TerminalTextTranspiler(IEnumerable<CodeInstruction> instructions) {
         foreach (var instruction in instructions) {
             yield return instruction;
-            MethodInfo logic = instruction.Calls(typeof(Terminal).GetMethod("TextPostProcess")) ? typeof(ScrapDisplayPlugin).GetMethod(nameof(TranslateTerminalOutput), BindingFlags.Static | BindingFlags.NonPublic) :
-                instruction.Calls(typeof(TMP_InputField).GetMethod("set_text", new[] { typeof(string) })) ? typeof(ScrapDisplayPlugin).GetMethod(nameof(TranslateTerminalInput), BindingFlags.Static | BindingFlags.NonPublic) : null;
+            MethodInfo logic = instruction.Calls(typeof(Terminal).GetMethod("TextPostProcess")) ? typeof(ScrapDisplayPlugin).GetMethod(nameof(TranslateTerminalText), BindingFlags.Static | BindingFlags.NonPublic) : null;
             if (logic != null) {
+                yield return new CodeInstruction(OpCodes.Ldarg_1);
                 yield return new CodeInstruction(OpCodes.Call, logic);
             }
         }
@@ -254,12 +258,13 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
 
     static IEnumerable<CodeInstruction> TerminalInputTranspiler(IEnumerable<CodeInstruction> instructions) {
         foreach (var instruction in instructions) {
-            yield return instruction;
             if (instruction.Calls(typeof(TMP_InputField).GetMethod("set_text", new[] {
                         typeof(string)
                     }))) {
+                yield return new CodeInstruction(OpCodes.Ldarg_0);
                 yield return new CodeInstruction(OpCodes.Call, typeof(ScrapDisplayPlugin).GetMethod(nameof(TranslateTerminalInput), BindingFlags.Static | BindingFlags.NonPublic));
             }
+            yield return instruction;
         }
     }
 
@@ -324,6 +329,41 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
         foreach (KeyValuePair<string, string> pair in aliases)
             result[pair.Key] = StoreNames[pair.Value];
         return result;
+    }
+
+    static string TranslateHud(string text) => string.IsNullOrEmpty(text) ? text : hudPattern.Replace(text, match => HudNames[match.Value]);
+
+    static void TranslateScanTotal(HUDManager __instance) {
+        TMP_Text total = __instance.totalValueText;
+        if (total != null && !string.IsNullOrEmpty(total.text)) {
+            string translated = TranslateHud(total.text);
+            if (translated != total.text) total.text = translated;
+        }
+    }
+
+    static void TranslateCursor(PlayerControllerB __instance) {
+        TMP_Text tip = __instance.cursorTip;
+        if (tip == null || string.IsNullOrEmpty(tip.text)) return;
+        string text = TranslateShipInteractionCursor(__instance.hoveringOverTrigger, TranslateSuitCursor(tip.text));
+        string interaction = TranslateWesleyInteraction(text);
+        text = interaction != text ? interaction : TranslateHud(text);
+        if (text != tip.text) tip.text = text;
+    }
+
+    static void TranslateControls(HUDManager __instance) {
+        foreach (TextMeshProUGUI line in __instance.controlTipLines) {
+            if (line == null || string.IsNullOrEmpty(line.text)) continue;
+            string translated = TranslateHud(line.text);
+            if (translated != line.text) line.text = translated;
+        }
+    }
+
+    static void TranslateSpawnedItemLabels(GrabbableObject __instance) {
+        foreach (TMP_Text label in __instance.GetComponentsInChildren<TMP_Text>(true)) {
+            string text = label.text;
+            string translated = __instance.itemProperties != null && text == __instance.itemProperties.itemName ? ItemName(__instance.itemProperties) : TranslateVanillaGameplayText(text);
+            if (translated != text) label.text = translated;
+        }
     }
 
     static string TranslateSuitCursor(string tip) {

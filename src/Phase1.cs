@@ -15,6 +15,13 @@ using Object = UnityEngine.Object;
 
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 {
+    private static ConfigEntry<bool> translateMoonNames;
+    private static ConfigEntry<bool> translateTerminalCommands;
+    private static Dictionary<string, string> terminalMoonNames;
+    private static Dictionary<string, string> terminalPhrases;
+    private static Dictionary<string, string> terminalPages;
+    private static Regex moonDisplayPattern;
+
     private static void TranslateSalesReceipt(HUDManager __instance)
     {
         TMP_Text paycheck = __instance.moneyRewardsTotalText;
@@ -238,6 +245,11 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         }
     }
 
+    private static string GetTerminalPrompt()
+    {
+        return translateTerminalCommands.Value ? "\n한글 명령어 입력 가능>" : "\n>";
+    }
+
     private static string TranslateTerminalInput(string input, Terminal terminal)
     {
         if (string.IsNullOrEmpty(input)) return input;
@@ -375,7 +387,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
             if (!translatedInfo && header.Success &&
                 MoonInfoDescriptions.TryGetValue(GetMoonName(header.Groups["name"].Value), out summary))
             { text = header.Value + "\n" + summary + "\n\n"; translatedInfo = true; }
-            if (!translatedInfo && (node.storyLogFileID >= 0 || node.creatureFileID >= 0)) return text;
+            if (!translatedInfo && (node.storyLogFileID >= 0 || node.creatureFileID >= 0)) return text.Replace(node.displayText, GetTerminalLoreText(node));
         }
         if (translateMoonNames.Value)
         {

@@ -20,6 +20,11 @@ using UnityEngine.Video;
 
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 {
+    private static FieldInfo terminalStoreEntryItem;
+    private static FieldInfo terminalShopRegistrations;
+    private static FieldInfo terminalShopItem;
+    private static FieldInfo terminalShopWasRemoved;
+
     private static string PrepareAdvancedReportNotes(string text)
     {
         if (string.IsNullOrEmpty(text))
@@ -198,6 +203,29 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
             if (item != null && removedItems.Contains(item))
             {
                 entries.RemoveAt(index);
+            }
+        }
+    }
+
+    private static IEnumerable<CodeInstruction> Transpile(
+        IEnumerable<CodeInstruction> instructions,
+        Func<string, string> translate)
+    {
+        foreach (CodeInstruction instruction in instructions)
+        {
+            if (instruction.opcode == OpCodes.Ldstr)
+            {
+                instruction.operand = translate((string)instruction.operand);
+            }
+
+            yield return instruction;
+
+            // The words typed since the last page are cut out of the screen text.
+            MethodInfo calledMethod = instruction.operand as MethodInfo;
+            if (translate.Method.IsStatic && calledMethod != null && calledMethod.Name == "Substring" &&
+                calledMethod.DeclaringType == typeof(string))
+            {
+                yield return new CodeInstruction(OpCodes.Call, translate.Method);
             }
         }
     }

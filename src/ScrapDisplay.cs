@@ -17,6 +17,8 @@ using UnityEngine.UI;
 
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 {
+    static FieldInfo fancyWeatherMonitorTexts;
+
     static string TranslateProductLabel(string label)
     {
         string key = ProductKey.Replace(Regex.Replace(label.Trim(), @"^(?:an?|the)\s+|\s+ship upgrade$|, which comes with .*$", "", RegexOptions.IgnoreCase), "");
@@ -94,6 +96,31 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
     static string TranslateCraftingText(string english)
     {
         return IsCraftingMoon() && CraftingText.TryGetValue(english, out string translated) ? translated : english;
+    }
+
+    static string TranslateRecipe(string text)
+    {
+        return string.IsNullOrEmpty(text) ? text : Regex.Replace(text, @"(?m)^[^\r\n]+", match => RecipeName(match.Value));
+    }
+
+    static string TranslateCraftingMaterial(string text)
+    {
+        return string.IsNullOrEmpty(text) ? text : TranslateCraftingText(text);
+    }
+
+    static void TranslateCraftingBoards(GameObject root)
+    {
+        foreach (TMP_Text board in root.GetComponentsInChildren<TMP_Text>(true))
+        {
+            if (string.IsNullOrEmpty(board.text)) continue;
+            string translated = Regex.Replace(board.text, @"(?m)^(?<lead>[ \t]*)(?<line>[^\r\n]*?)(?<trail>[ \t]*)$", match =>
+            {
+                string line = match.Groups["line"].Value;
+                string recipe = RecipeName(line);
+                return match.Groups["lead"].Value + (recipe != line ? recipe : TranslateCraftingText(line)) + match.Groups["trail"].Value;
+            });
+            if (translated != board.text) board.text = translated;
+        }
     }
 
     static void TranslateMaterialDisplay(Component __instance)
@@ -309,6 +336,97 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
             if (depth > 0 && instruction.opcode == OpCodes.Br_S) depth--;
             yield return instruction;
         }
+    }
+
+    static string TranslateDistressPart(string part)
+    {
+        return part != null && DistressSignalText.TryGetValue(part, out string translated) ? translated : part;
+    }
+
+    static Dictionary<string, TextureRegistration> ReadTextureRegistry()
+    {
+        var registry = new Dictionary<string, TextureRegistration>(StringComparer.Ordinal);
+        using (System.IO.Stream stream = typeof(ScrapDisplayPlugin).Assembly.GetManifestResourceStream("WesleyTextures.tsv"))
+        using (var reader = new System.IO.StreamReader(stream))
+        {
+            for (string line; (line = reader.ReadLine()) != null; )
+            {
+                if (line.Length == 0 || line[0] == '#') continue;
+                string[] cells = line.Split('\t');
+                registry.Add(cells[0], new TextureRegistration
+                {
+                    Path = cells[0],
+                    Texture = cells[1],
+                    Width = int.Parse(cells[2]),
+                    Height = int.Parse(cells[3]),
+                    ToyStore = cells.Length > 4 && cells[4] == "toystore"
+                });
+            }
+        }
+        return registry;
+    }
+
+    static void TranslateLocalizedMaterial(Material material, string planet)
+    {
+        if (material != null && WesleyTextureMaterials.TryGetValue(planet + "/" + material.name, out TextureRegistration registration))
+            material.mainTexture = LoadTranslatedTexture(registration);
+    }
+
+    static void TranslateWesleyTextureMaterial(Material material, bool toyStore)
+    {
+        if (material != null && WesleyTextureMaterials.TryGetValue(material.name, out TextureRegistration registration) && registration.ToyStore == toyStore)
+            material.mainTexture = LoadTranslatedTexture(registration);
+    }
+
+    static Texture2D LoadTranslatedTexture(TextureRegistration registration)
+    {
+        if (TranslatedTextures.TryGetValue(registration.Texture, out Texture2D texture)) return texture;
+        using (System.IO.Stream stream = typeof(ScrapDisplayPlugin).Assembly.GetManifestResourceStream(registration.Texture))
+        using (var data = new System.IO.MemoryStream())
+        {
+            stream.CopyTo(data);
+            texture = new Texture2D(registration.Width, registration.Height) { name = registration.Texture };
+            ImageConversion.LoadImage(texture, data.ToArray());
+        }
+        TranslatedTextures.Add(registration.Texture, texture);
+        return texture;
+    }
+
+    void PatchWesleySceneUi(Harmony harmony)
+    {
+        foreach (string target in new[] { "CustomStoryLogs.PlacementTool.Start", "WesleyMoonScripts.Components.MoonSceneUI.Start" })
+        {
+            int dot = target.LastIndexOf('.');
+            Type type = AccessTools.TypeByName(target.Substring(0, dot));
+            MethodInfo method = type == null ? null : AccessTools.Method(type, target.Substring(dot + 1));
+            if (method != null) harmony.Patch(method, postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(TranslateWesleySceneUi)));
+        }
+        Type cassette = AccessTools.TypeByName("WesleyMoonScripts.Components.LevelCassetteLoader");
+        if (cassette != null) Patch(harmony, AccessTools.Method(cassette, "TapeEnded"), nameof(RouteDiscoveryTextTranspiler));
+    }
+
+    static void TranslateWesleySceneUi(Component __instance)
+    {
+        foreach (TMP_Text label in __instance.GetComponentsInChildren<TMP_Text>(true))
+        {
+            string text = label.text ?? "";
+            if (PlacementLabels.TryGetValue(text, out string translated) || WesleySceneLabels.TryGetValue(text.Trim(), out translated))
+                SetWesleySceneText(label, translated, GetQuarorenHudFont());
+        }
+    }
+
+    static IEnumerable<CodeInstruction> RouteDiscoveryTextTranspiler(IEnumerable<CodeInstruction> instructions)
+    {
+        return Transpile(instructions, text => RouteDiscoveryText.TryGetValue(text, out string translated) ? translated : text);
+    }
+
+    static bool PrepareFancyWeatherArt(List<TextMeshProUGUI> monitors, ref string text)
+    {
+        if (fancyWeatherMonitorTexts == null || string.IsNullOrEmpty(text) || !ReferenceEquals(fancyWeatherMonitorTexts.GetValue(null), monitors)) return false;
+        // The art is drawn in fixed columns: only whole weather-name lines change.
+        text = Regex.Replace(text, @"(?m)^(?<lead>[ \t]*)(?<name>[A-Za-z][A-Za-z ]*?)(?<trail>[ \t]*)$", match =>
+            WeatherNames.TryGetValue(match.Groups["name"].Value, out string name) ? match.Groups["lead"].Value + name + match.Groups["trail"].Value : match.Value);
+        return true;
     }
 
     static void TranslateLandingRisk(HUDManager hud)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -13,6 +14,22 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
+	static readonly Dictionary<string, string> HudNames, MoonDescriptions, MoonInfoDescriptions, StoreNames, Names, StoreHeadings, ScanLabels, RecipeNames, CraftingText, RouteDiscoveryText,
+		StoreProductKeys, CustomSuitNames, TerminalResponses, StatusText, WeatherNames, LandingRiskNames, DistressSignalText, OldredScreenText, BerunahCutsceneText, ReportLabels,
+		TerminalCommands, WeatherLabels, SimulationDungeonNames, WesleyTerminalLines, LethalSnapControlText, WesleyStoryLogTitles, WesleyInteractionNames, WesleyScanLabels,
+		ScanEntityAliases, WesleySceneLabels, PlacementLabels, VanillaMenuLabels, VanillaGameplayLabels, DeathReasons, GameplayRankNames, BaconSettingValues, TerminalUtilsOptions;
+	static readonly Regex MoonNumber, ProductCommand, ProductKey, StoreLine, VanillaStoreRow, VanillaStoreDiscount, MonitorMoonHeading, CommandLabels, CommandInQuotes, MoonPage,
+		MoonWeather, SimulationDestination, SimulationStructure, TerminalLine, LguLayoutTags, LguMenuColumns, LguHelpHeading, LoreListLine, InteractionKeySuffix,
+		InteractionProgressSuffix, NumberedInteraction, MenuDecoratedLabel, MenuVersionMismatch, MenuPlayerCount, MenuCollectedScore, MenuDeleteFile, NewJournalNotice,
+		GameplayReportLine, FeverStatus, FilterStatus, WesleyFilterBlockage, WesleyItemUses, DisplayedSeed, FormatterStoreCell, FormatterTags, FormatterDivider, BaconTextRuns;
+	static readonly HashSet<string> MissingNames, VanillaSettingsDropdowns;
+	static readonly Dictionary<string, TerminalLoreEntry> LoreByAsset, LoreByEnglishTitle;
+	static readonly Dictionary<TerminalNode, TerminalLoreEntry> RegisteredLore;
+	static readonly Dictionary<string, TextureRegistration> WesleyTextureMaterials;
+	static readonly Dictionary<string, Texture2D> TranslatedTextures;
+	static readonly FieldInfo[] RenderFontSizeFields;
+	static readonly ConditionalWeakTable<TMP_Text, RenderFontSizeState> ReducedFontRenders;
+
 	static ScrapDisplayPlugin() {
 		HudNames = new(StringComparer.OrdinalIgnoreCase);
 		MoonDescriptions = new(StringComparer.OrdinalIgnoreCase);

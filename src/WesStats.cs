@@ -23,30 +23,30 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 			int num = 0;
 			HarmonyMethod harmonyMethod = new HarmonyMethod(typeof(ScrapDisplayPlugin), "FormatSaveFileSlot", null);
 			harmonyMethod.priority = num;
-			harmony.Patch(method, null, harmonyMethod, null, null, null);
+			harmony.Patch(method, null, harmonyMethod, null, null);
 		}
 		harmony.Patch(AccessTools.Method(typeof(PreInitSceneScript), "Start", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLaunchMenu", null)
 		{
 			priority = 0
-		}, null, null, null);
+		}, null, null);
 		harmony.Patch(AccessTools.Method(typeof(MenuManager), "Start", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMainMenu", null)
 		{
 			priority = 0
-		}, null, null, null);
+		}, null, null);
 		harmony.Patch(AccessTools.Method(typeof(QuickMenuManager), "Start", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslatePauseMenu", null)
 		{
 			priority = 0
-		}, null, null, null);
-		harmony.Patch(AccessTools.Method(typeof(MenuManager), "DisplayMenuNotification", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMenuNotification", null), null, null, null, null);
+		}, null, null);
+		harmony.Patch(AccessTools.Method(typeof(MenuManager), "DisplayMenuNotification", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMenuNotification", null), null, null);
 		harmony.Patch(AccessTools.Method(typeof(LobbySlot), "Awake", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLobbySlot", null)
 		{
 			priority = 0
-		}, null, null, null);
+		}, null, null);
 		harmony.Patch(AccessTools.Method(typeof(LobbySlot), "OnLobbyDataRefresh", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLobbyPlayerCount", null)
 		{
 			priority = 0
-		}, null, null, null);
-		harmony.Patch(AccessTools.Method(typeof(IngamePlayerSettings), "SetSettingsOptionsText", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMenuSettingValue", null), null, null, null, null);
+		}, null, null);
+		harmony.Patch(AccessTools.Method(typeof(IngamePlayerSettings), "SetSettingsOptionsText", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMenuSettingValue", null), null, null);
 		foreach (string text2 in new string[] { "PressContinueButton", "SkipToFinalSetting" })
 		{
 			Patch(harmony, AccessTools.Method(typeof(PreInitSceneScript), text2, null, null), "VanillaMenuLiteralTranspiler");
@@ -233,10 +233,10 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		harmony.Patch(AccessTools.Method(typeof(HUDManager), "Start", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayHud", null)
 		{
 			priority = 0
-		}, null, null, null);
-		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayTip", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayTip", null), null, null, null, null);
-		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayGlobalNotification", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayNotice", null), null, null, null, null);
-		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayStatusEffect", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayNotice", null), null, null, null, null);
+		}, null, null);
+		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayTip", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayTip", null), null, null);
+		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayGlobalNotification", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayNotice", null), null, null);
+		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayStatusEffect", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayNotice", null), null, null);
 		foreach (string text in new string[] { "OnDeviceChange", "FillChallengeResultsStats", "ApplyPenalty" })
 		{
 			this.Patch(harmony, AccessTools.Method(typeof(HUDManager), text, null, null), "GameplayLiteralTranspiler");
@@ -369,6 +369,67 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		this.PatchGeneralImprovementsHud(harmony);
 		this.PatchAdvancedFeaturesHud(harmony);
 		this.PatchShipInteractionUi(harmony);
+	}
+
+	private void PatchPoltergeistHud(Harmony harmony)
+	{
+		this.PatchModHudMethods(harmony, "PoltergeistHudTranspiler", "Poltergeist.SpectatorCamController", "UpdateControlTips");
+	}
+
+	private void PatchLethalHud(Harmony harmony)
+	{
+		this.PatchModHudMethods(harmony, "LethalHudTranspiler", "LethalHUD.HUD.HUDTexts", "UpdateTexts");
+	}
+
+	private void PatchGeneralImprovementsHud(Harmony harmony)
+	{
+		this.PatchModHudMethods(harmony, "GeneralImprovementsHudTranspiler", "GeneralImprovements.Utilities.HUDHelper", "UpdateHudTexts");
+	}
+
+	private void PatchAdvancedFeaturesHud(Harmony harmony)
+	{
+		Type type = AccessTools.TypeByName("AdvancedFeatures.PerformanceReport");
+		if (type == null)
+		{
+			return;
+		}
+		this.PatchModHudMethods(harmony, "AdvancedFeaturesHudTranspiler", "AdvancedFeatures.PerformanceReport", "ShowReport");
+		harmony.Patch(AccessTools.Method(type, "ShowReport", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslatePerformanceReport", null)
+		{
+			priority = Priority.Last
+		}, null, null);
+		harmony.Patch(AccessTools.Method(type, "AddPlayerNote", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateAdvancedDeathReason", null), null, null, null);
+		harmony.Patch(AccessTools.Method(type, "SetNotes", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "PrepareAdvancedNotes", null), null, null, null);
+	}
+
+	private static void PrepareAdvancedNotes(ref string __0)
+	{
+		__0 = ScrapDisplayPlugin.PrepareAdvancedReportNotes(__0);
+	}
+
+	private static IEnumerable<CodeInstruction> PoltergeistHudTranspiler(IEnumerable<CodeInstruction> instructions)
+	{
+		return ScrapDisplayPlugin.ScopedGameplayTranspiler(instructions, ScrapDisplayPlugin.PoltergeistHudTranslations.Scope);
+	}
+
+	private static IEnumerable<CodeInstruction> LethalHudTranspiler(IEnumerable<CodeInstruction> instructions)
+	{
+		return ScrapDisplayPlugin.ScopedGameplayTranspiler(instructions, ScrapDisplayPlugin.LethalHudTranslations.Scope);
+	}
+
+	private static IEnumerable<CodeInstruction> GeneralImprovementsHudTranspiler(IEnumerable<CodeInstruction> instructions)
+	{
+		return ScrapDisplayPlugin.ScopedGameplayTranspiler(instructions, ScrapDisplayPlugin.GeneralImprovementsHudTranslations.Scope);
+	}
+
+	private static IEnumerable<CodeInstruction> AdvancedFeaturesHudTranspiler(IEnumerable<CodeInstruction> instructions)
+	{
+		return ScrapDisplayPlugin.ScopedGameplayTranspiler(instructions, ScrapDisplayPlugin.AdvancedFeaturesHudTranslations.Scope);
+	}
+
+	private static void FormatSaveFileSlot(SaveFileUISlot __instance)
+	{
+		ScrapDisplayPlugin.TranslateMenuTree(__instance.gameObject, null);
 	}
 
 	private void PatchModHudMethods(Harmony harmony, string transpiler, string typeName, params string[] methods)

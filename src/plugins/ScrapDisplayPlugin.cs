@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection.Emit;
@@ -40,6 +41,28 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         {
             Title = title;
             Text = text;
+        }
+    }
+
+    private sealed class TranslationScope
+    {
+        private readonly Dictionary<string, string> labels;
+        private readonly Dictionary<string, string> shared;
+
+        internal TranslationScope(Dictionary<string, string> labels, Dictionary<string, string> shared)
+        {
+            this.labels = labels;
+            this.shared = shared;
+        }
+
+        internal string Translate(string text)
+        {
+            if (string.IsNullOrWhiteSpace(text)) return text;
+            string translated;
+            if (labels.TryGetValue(text, out translated) || shared.TryGetValue(text, out translated)) return translated;
+            string trimmed = text.Trim();
+            if (!labels.TryGetValue(trimmed, out translated) && !shared.TryGetValue(trimmed, out translated)) return text;
+            return text.Substring(0, text.Length - text.TrimStart().Length) + translated + text.Substring(text.TrimEnd().Length);
         }
     }
 

@@ -18,6 +18,70 @@ using UnityEngine.Video;
 
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 {
+    private static Func<bool> baconModernPages;
+    private static Dictionary<string, string> baconTerminalText;
+    private static Regex baconTerminalPhrases;
+    private static bool baconTerminalInstalled;
+    private static Type shipMedStationType;
+    private static Type shipWindowShutterType;
+    private FieldInfo cassetteScreenPlayer;
+    private string videoSubtitleStatus;
+    private bool videoSubtitleHudTickStarted;
+    private TextMeshProUGUI subtitleText;
+
+    // A subtitle track in SubRip form: a cue number, "00:00:01,000 --> 00:00:03,500", the text lines, a blank line.
+    private sealed class WesleySubtitleTrack
+    {
+        private static readonly Regex CueTimes = new Regex(@"^(\d+):(\d\d):(\d\d)[,.](\d{3})\s*-->\s*(\d+):(\d\d):(\d\d)[,.](\d{3})$");
+        internal readonly List<double> Starts = new List<double>();
+        internal readonly List<double> Ends = new List<double>();
+        internal readonly List<string> Texts = new List<string>();
+
+        internal static WesleySubtitleTrack Read(TextReader reader)
+        {
+            WesleySubtitleTrack track = new WesleySubtitleTrack();
+            StringBuilder text = null;
+            int number = 0;
+            for (string line; (line = reader.ReadLine()) != null; )
+            {
+                number++;
+                line = line.Trim();
+                if (line.Length == 0)
+                {
+                    text = null;
+                    continue;
+                }
+                if (text != null)
+                {
+                    track.Texts[track.Texts.Count - 1] += (text.Length == 0 ? "" : "\n") + line;
+                    text.Append(line);
+                    continue;
+                }
+                if (Regex.IsMatch(line, @"^\d+$")) continue;
+                Match times = CueTimes.Match(line);
+                if (!times.Success) throw new FormatException("Subtitle line " + number + " is not a cue time: " + line);
+                track.Starts.Add(Seconds(times, 1));
+                track.Ends.Add(Seconds(times, 5));
+                track.Texts.Add("");
+                text = new StringBuilder();
+            }
+            return track;
+        }
+
+        private static double Seconds(Match times, int group)
+        {
+            return int.Parse(times.Groups[group].Value) * 3600 + int.Parse(times.Groups[group + 1].Value) * 60 +
+                int.Parse(times.Groups[group + 2].Value) + int.Parse(times.Groups[group + 3].Value) / 1000.0;
+        }
+
+        internal string TextAt(double time)
+        {
+            for (int index = 0; index < Starts.Count; index++)
+                if (time >= Starts[index] && time < Ends[index]) return Texts[index];
+            return null;
+        }
+    }
+
     private static string RenderFormatterTable(object table, bool header, bool divider, bool separator, string page)
     {
         Type tableType = table.GetType();
@@ -305,7 +369,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         foreach (TMP_Text text in ___hydraulicsDisplay.GetComponentsInChildren<TMP_Text>(true))
         {
             string translated = TranslateVanillaGameplayText(text.text);
-            if (translated != text.text) SetQuarorenSceneText(text, translated, GetQuarorenHudFont());
+            if (translated != text.text) SetWesleySceneText(text, translated, GetQuarorenHudFont());
         }
     }
 
@@ -340,7 +404,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         harmony.Patch(AccessTools.Method(typeof(HUDManager), "Update"),
             postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(UpdateVideoSubtitlesFromHud)));
         Logger.LogInfo("Quaroren subtitles: runtime r35-berunah-audio; HUD Update hook installed.");
-        Type loader = AccessTools.TypeByName("QuarorenMoonScripts.Components.LevelCassetteLoader");
+        Type loader = AccessTools.TypeByName("WesleyMoonScripts.Components.LevelCassetteLoader");
         if (loader == null)
         {
             Logger.LogInfo("Quaroren video subtitles: cassette loader is not installed.");
@@ -366,7 +430,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
                 {
                     using (Stream track = assembly.GetManifestResourceStream(columns[1]))
                     using (StreamReader trackReader = new StreamReader(track))
-                        videoSubtitles.Add(columns[0], QuarorenSubtitleTrack.Read(trackReader));
+                        videoSubtitles.Add(columns[0], WesleySubtitleTrack.Read(trackReader));
                 }
                 catch (Exception exception)
                 {
@@ -408,5 +472,93 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
                 (instance != null));
         }
         instance.UpdateVideoSubtitles();
+    }
+
+    private static TMP_FontAsset GetQuarorenHudFont()
+    {
+        HUDManager hud = HUDManager.Instance;
+        return hud == null || hud.planetInfoHeaderText == null ? null : hud.planetInfoHeaderText.font;
+    }
+
+    // The third column of QuarorenVideoSubtitles.tsv says what plays the clip: video, route or event.
+    private void InitializeRouteAudioSubtitles()
+    {
+        Assembly assembly = GetType().Assembly;
+        using (Stream data = assembly.GetManifestResourceStream("QuarorenVideoSubtitles.tsv"))
+        using (StreamReader reader = new StreamReader(data))
+        {
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                string[] columns = line.Split('\t');
+                if (columns.Length != 3 || columns[1] == "-" || columns[2] == "video" || line.StartsWith("#", StringComparison.Ordinal)) continue;
+                using (Stream track = assembly.GetManifestResourceStream(columns[1]))
+                using (StreamReader trackReader = new StreamReader(track))
+                    routeAudioSubtitles.Add(columns[0], WesleySubtitleTrack.Read(trackReader));
+            }
+        }
+        Logger.LogInfo("Quaroren audio subtitles loaded: " + routeAudioSubtitles.Count + " tracks.");
+    }
+
+    private void InitializeEventAudioSubtitles(Harmony harmony)
+    {
+        harmony.Patch(AccessTools.Method(typeof(AudioSource), "PlayOneShot", new[] { typeof(AudioClip) }),
+            postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(RegisterEventSpeech)));
+    }
+
+    private static void RegisterEventSpeech(AudioSource __instance, AudioClip __0)
+    {
+        if (ReferenceEquals(instance, null) || __0 == null || !instance.routeAudioSubtitles.ContainsKey(__0.name)) return;
+        instance.eventSpeech.RemoveAll(speech => speech.Source == __instance);
+        instance.eventSpeech.Add(new EventSpeech { Source = __instance, Clip = __0, Start = Time.time, Pitch = __instance.pitch });
+    }
+
+    private void UpdateVideoSubtitles()
+    {
+        string cue = null;
+        WesleySubtitleTrack track;
+        subtitlePlayers.RemoveAll(player => player == null);
+        foreach (VideoPlayer player in subtitlePlayers)
+        {
+            if (!player.isPlaying || player.clip == null) continue;
+            if (!videoSubtitles.TryGetValue(player.clip.name, out track))
+            {
+                ReportVideoSubtitleStatus("no track", player.clip.name);
+                continue;
+            }
+            ReportVideoSubtitleStatus("playing", player.clip.name);
+            cue = cue ?? track.TextAt(player.time);
+        }
+        routeSubtitleSources.Clear();
+        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            if (source.isPlaying && source.clip != null && routeAudioSubtitles.ContainsKey(source.clip.name))
+                routeSubtitleSources.Add(source);
+        selectedRouteSubtitleClip = routeSubtitleSources.Count == 0 ? "" : routeSubtitleSources[0].clip.name;
+        if (cue == null && selectedRouteSubtitleClip.Length != 0)
+            cue = routeAudioSubtitles[selectedRouteSubtitleClip].TextAt(routeSubtitleSources[0].time);
+        eventSpeech.RemoveAll(speech => speech.Source == null || (Time.time - speech.Start) * speech.Pitch >= speech.Clip.length);
+        foreach (EventSpeech speech in eventSpeech)
+            cue = cue ?? routeAudioSubtitles[speech.Clip.name].TextAt((Time.time - speech.Start) * speech.Pitch);
+        HUDManager hud = HUDManager.Instance;
+        if (subtitleText == null && cue != null && hud != null)
+        {
+            GameObject label = new GameObject("KoreanSubtitles");
+            label.transform.SetParent(hud.transform);
+            subtitleText = label.AddComponent<TextMeshProUGUI>();
+            subtitleText.font = GetQuarorenHudFont();
+            subtitleText.alignment = TextAlignmentOptions.Center;
+        }
+        if (subtitleText == null) return;
+        subtitleText.text = cue ?? "";
+        subtitleText.gameObject.SetActive(cue != null);
+    }
+
+    private void DestroyVideoSubtitles()
+    {
+        if (subtitleText != null) Destroy(subtitleText.gameObject);
+        subtitleText = null;
+        subtitlePlayers.Clear();
+        routeSubtitleSources.Clear();
+        eventSpeech.Clear();
     }
 }

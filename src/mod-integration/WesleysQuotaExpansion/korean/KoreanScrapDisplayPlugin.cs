@@ -8,6 +8,13 @@ using UnityEngine.SceneManagement;
 
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 {
+    // Korean glyphs are wider than the Latin ones that the layouts were made for.
+    private const float GeneralTextScale = 0.85f;
+
+    [System.ThreadStatic]
+    private static int lguTerminalRenderDepth;
+    private static System.Reflection.FieldInfo brutalHudKeyLetter;
+
     private void PatchLguTerminalLayout(Harmony harmony)
     {
         System.Type toolsType = AccessTools.TypeByName("InteractiveTerminalAPI.Util.Tools");
@@ -301,6 +308,38 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         letter.SetAllDirty();
         if (!ReferenceEquals(instance, null))
             instance.Logger.LogInfo($"Brutal HUD typography: fitted key indicator '{letter.text}'.");
+    }
+
+    private void InitializeFontRendering(Harmony harmony)
+    {
+        // Each render of Korean text draws at the reduced sizes; the text keeps its own sizes afterwards.
+        harmony.Patch(AccessTools.Method(typeof(TMP_Text), "GenerateTextMesh"),
+            prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(ReduceKoreanFontRender)),
+            finalizer: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(RestoreKoreanFontRender)));
+        Logger.LogInfo("Font rendering: Korean text fitted at " + GeneralTextScale + " of its size.");
+    }
+
+    private static void ReduceKoreanFontRender(TMP_Text __instance)
+    {
+        string text = __instance.text;
+        if (string.IsNullOrEmpty(text) || !System.Text.RegularExpressions.Regex.IsMatch(text, "[가-힣]") ||
+            ReducedFontRenders.TryGetValue(__instance, out _)) return;
+
+        var state = new RenderFontSizeState { Sizes = new float[RenderFontSizeFields.Length] };
+        for (int i = 0; i < RenderFontSizeFields.Length; i++)
+        {
+            state.Sizes[i] = (float)RenderFontSizeFields[i].GetValue(__instance);
+            RenderFontSizeFields[i].SetValue(__instance, state.Sizes[i] * GeneralTextScale);
+        }
+        ReducedFontRenders.Add(__instance, state);
+    }
+
+    private static void RestoreKoreanFontRender(TMP_Text __instance)
+    {
+        if (!ReducedFontRenders.TryGetValue(__instance, out RenderFontSizeState state)) return;
+        for (int i = 0; i < RenderFontSizeFields.Length; i++)
+            RenderFontSizeFields[i].SetValue(__instance, state.Sizes[i]);
+        ReducedFontRenders.Remove(__instance);
     }
 
     private void PatchWesleyStoryLogTitles(Harmony harmony)

@@ -1,0 +1,5 @@
+// Starts the plug-in in the example host.
+using System;
+
+Host.Start();
+Host.Stop();

@@ -1,0 +1,92 @@
+// Stand-in for Lethal Company's Assembly-CSharp (and GameNetcodeStuff): the game classes,
+// fields and methods that the plug-in reads or patches, each doing the game's plain work in English.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using GameNetcodeStuff;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NetworkBehaviour : MonoBehaviour { }
+
+public class Item
+{
+    public string itemName;
+    public string[] toolTips = new string[0];
+    public bool isScrap;
+}
+
+public class AllItemsList
+{
+    public List<Item> itemsList = new List<Item>();
+}
+
+public class SelectableLevel
+{
+    public string PlanetName;
+    public string LevelDescription;
+    public string riskLevel;
+    public int levelID;
+}
+
+public class ScanNodeProperties : MonoBehaviour
+{
+    public string headerText;
+    public string subText;
+    public int nodeType;
+    public int scrapValue;
+}
+
+public class GrabbableObject : NetworkBehaviour
+{
+    public Item itemProperties;
+    public int scrapValue;
+
+    public virtual void Start() { }
+    public virtual void GrabItem() { }
+    public virtual void EquipItem() { }
+    public virtual void LoadItemSaveData(int saveData) { }
+    public virtual void SetControlTipsForItem() { }
+}
+
+public class InteractTrigger : MonoBehaviour
+{
+    public string hoverTip;
+}
+
+public class PlayerLevel
+{
+    public string levelName;
+    public int XPMin;
+}
+
+public class HangarShipDoor : NetworkBehaviour
+{
+    public GameObject hydraulicsDisplay;
+    void Start() { }
+    public void SetScreenDisplay() { }
+}
+
+public class ShipBuildModeManager : NetworkBehaviour
+{
+    public void CreateGhostObjectAndHighlight() { }
+}
+
+public class GameNetworkManager : MonoBehaviour
+{
+    public static GameNetworkManager Instance;
+    public PlayerControllerB localPlayerController;
+}
+
+namespace GameNetcodeStuff
+{
+    public class PlayerControllerB : NetworkBehaviour
+    {
+        public TextMeshProUGUI cursorTip;
+        public Image cursorIcon;
+        public InteractTrigger hoveringOverTrigger;
+        public string playerUsername = "Player";
+        public void SetHoverTipAndCurrentInteractTrigger() { }
+    }
+}

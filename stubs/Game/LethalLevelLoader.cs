@@ -1,0 +1,36 @@
+// Stand-in for LethalLevelLoader: its registered levels, enemies and story logs, and the
+// TerminalManager methods that build their terminal pages.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace LethalLevelLoader
+{
+    public class ExtendedLevel : ScriptableObject
+    {
+        public SelectableLevel SelectableLevel;
+        public TerminalNode InfoNode;
+        public TerminalNode RouteNode;
+    }
+
+    public class ExtendedEnemyType : ScriptableObject
+    {
+        public TerminalNode EnemyInfoNode;
+    }
+
+    public class ExtendedStoryLog : ScriptableObject
+    {
+        public TerminalNode StoryLogNode;
+    }
+
+    public static class PatchedContent
+    {
+        public static List<ExtendedLevel> ExtendedLevels { get; } = new List<ExtendedLevel>();
+    }
+
+    public static class TerminalManager
+    {
+        public static string GetSimulationResultsText(ExtendedLevel extendedLevel) => "";
+        public static void CreateEnemyTypeTerminalData(ExtendedEnemyType extendedEnemyType) { }
+        public static void CreateStoryLogTerminalData(ExtendedStoryLog extendedStoryLog) { }
+    }
+}
