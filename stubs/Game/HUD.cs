@@ -7,7 +7,7 @@ using GameNetcodeStuff;
 using TMPro;
 using UnityEngine;
 
-public class HUDManager : NetworkBehaviour
+public partial class HUDManager : NetworkBehaviour
 {
     public static HUDManager Instance;
     public TextMeshProUGUI moneyRewardsTotalText, buildModeControlTip, planetInfoHeaderText, planetInfoSummaryText, planetRiskLevelText;
@@ -43,18 +43,10 @@ public class HUDManager : NetworkBehaviour
     public void ChangeControlTipMultiple(string[] allLines, bool holdingItem, Item itemProperties) { }
     public void UpdateScanNodes(PlayerControllerB playerScript) { }
     public void DisplayCreditsEarning(int creditsEarned, GrabbableObject[] objectsSold, int newGroupCredits) { }
-    public void DisplayTip(string headerText, string bodyText, bool isWarning = false) { }
-    public void DisplayGlobalNotification(string displayText) { }
-    public void DisplayStatusEffect(string statusEffect) { }
-    public void OnDeviceChange() { }
-    public void FillChallengeResultsStats(int scrapCollected) { }
-    public void ApplyPenalty(int playersDead, int bodiesInsured) { }
     public void DisplayNewScrapFound() { }
-    public void SetPlayerLevel(bool isDead, bool mostProfitable, bool allPlayersDead) { }
-    IEnumerator SetPlayerLevelSmoothly(int XPGain) { yield break; }
 }
 
-public class StartOfRound : NetworkBehaviour
+public partial class StartOfRound : NetworkBehaviour
 {
     public static StartOfRound Instance;
     public SelectableLevel currentLevel;
@@ -65,11 +57,6 @@ public class StartOfRound : NetworkBehaviour
     void Start() { }
     public void SetMapScreenInfoToCurrentLevel() { }
     IEnumerator openingDoorsSequence() { yield break; }
-    void SceneManager_OnLoad(ulong clientId, string sceneName) { }
-    void SceneManager_OnLoadComplete1(ulong clientId, string sceneName) { }
-    public void FirePlayersAfterDeadlineClientRpc(int[] endGameStats) { }
-    public void SetShipReadyToLand() { }
-    IEnumerator waitingForOtherPlayersToRevive() { yield break; }
 }
 
 public class TimeOfDay : NetworkBehaviour
