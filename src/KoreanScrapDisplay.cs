@@ -258,13 +258,13 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
 
     static IEnumerable<CodeInstruction> TerminalInputTranspiler(IEnumerable<CodeInstruction> instructions) {
         foreach (var instruction in instructions) {
-            if (instruction.Calls(typeof(TMP_InputField).GetMethod("set_text", new[] {
-                        typeof(string)
+            yield return instruction;
+            if (instruction.Calls(typeof(string).GetMethod("Substring", new[] {
+                        typeof(int)
                     }))) {
                 yield return new CodeInstruction(OpCodes.Ldarg_0);
                 yield return new CodeInstruction(OpCodes.Call, typeof(ScrapDisplayPlugin).GetMethod(nameof(TranslateTerminalInput), BindingFlags.Static | BindingFlags.NonPublic));
             }
-            yield return instruction;
         }
     }
 
