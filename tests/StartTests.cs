@@ -16,7 +16,6 @@ public class StartTests
             if (args.Level <= LogLevel.Warning) warnings.Add(args.Data.ToString());
         }
         ManualLogSource.Logged += Record;
-        Host.Stop();
         Host.Start();
         ManualLogSource.Logged -= Record;
         Assert.Empty(warnings);

@@ -1,6 +1,7 @@
 // Stand-in for LethalLevelLoader: its registered levels, enemies and story logs, and the
-// TerminalManager methods that build their terminal pages.
+// TerminalManager methods that build their terminal pages and add them to the game's terminal.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace LethalLevelLoader
@@ -20,6 +21,7 @@ namespace LethalLevelLoader
     public class ExtendedStoryLog : ScriptableObject
     {
         public TerminalNode StoryLogNode;
+        public string terminalKeywordNoun;
     }
 
     public static class PatchedContent
@@ -30,7 +32,30 @@ namespace LethalLevelLoader
     public static class TerminalManager
     {
         public static string GetSimulationResultsText(ExtendedLevel extendedLevel) => "";
-        public static void CreateEnemyTypeTerminalData(ExtendedEnemyType extendedEnemyType) { }
-        public static void CreateStoryLogTerminalData(ExtendedStoryLog extendedStoryLog) { }
+        public static void CreateEnemyTypeTerminalData(ExtendedEnemyType extendedEnemyType)
+        {
+            Terminal terminal = Object.FindObjectsOfType<Terminal>().Last();
+            TerminalNode node = extendedEnemyType.EnemyInfoNode;
+            node.creatureFileID = terminal.enemyFiles.Count;
+            terminal.enemyFiles.Add(node);
+            AddNoun(terminal, "info", node.creatureName.ToLower(), node);
+        }
+
+        public static void CreateStoryLogTerminalData(ExtendedStoryLog extendedStoryLog)
+        {
+            Terminal terminal = Object.FindObjectsOfType<Terminal>().Last();
+            TerminalNode node = extendedStoryLog.StoryLogNode;
+            node.storyLogFileID = terminal.logEntryFiles.Count;
+            terminal.logEntryFiles.Add(node);
+            AddNoun(terminal, "view", extendedStoryLog.terminalKeywordNoun, node);
+        }
+
+        static void AddNoun(Terminal terminal, string verb, string word, TerminalNode result)
+        {
+            var noun = new TerminalKeyword { name = word, word = word, compatibleNouns = new CompatibleNoun[0] };
+            TerminalKeyword action = terminal.Verb(verb);
+            action.compatibleNouns = action.compatibleNouns.Append(new CompatibleNoun { noun = noun, result = result }).ToArray();
+            terminal.terminalNodes.allKeywords = terminal.terminalNodes.allKeywords.Append(noun).ToArray();
+        }
     }
 }
