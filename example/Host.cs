@@ -15,15 +15,24 @@ public static class Host
 
     public static ScrapDisplayPlugin Plugin { get; private set; }
 
+    // The warnings and errors logged while the host started.
+    public static List<string> StartWarnings { get; } = new List<string>();
+
     // Loads the stand-in mods, then the plug-in, once for the process.
     public static ScrapDisplayPlugin Start(string configFolder = null)
     {
         if (Plugin != null) return Plugin;
         Paths.ConfigPath = configFolder ?? Path.Combine(AppContext.BaseDirectory, "BepInEx", "config");
+        EventHandler<BepInEx.Logging.LogEventArgs> record = (sender, args) =>
+        {
+            if (args.Level <= BepInEx.Logging.LogLevel.Warning) StartWarnings.Add(args.Data.ToString());
+        };
+        BepInEx.Logging.ManualLogSource.Logged += record;
         Assembly mods = Assembly.Load("Mods");
         foreach (Type type in mods.GetTypes().Where(type => type.IsSubclassOf(typeof(BaseUnityPlugin)) && type.GetCustomAttribute<BepInPlugin>() != null))
             Load(type);
         Plugin = (ScrapDisplayPlugin)Load(typeof(ScrapDisplayPlugin));
+        BepInEx.Logging.ManualLogSource.Logged -= record;
         return Plugin;
     }
 

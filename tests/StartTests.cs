@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using BepInEx.Logging;
 using UnityEngine;
 using Xunit;
 
@@ -10,15 +8,8 @@ public class StartTests
     [Fact]
     public void PluginStartsAndTranslatesTheClock()
     {
-        var warnings = new List<string>();
-        void Record(object sender, LogEventArgs args)
-        {
-            if (args.Level <= LogLevel.Warning) warnings.Add(args.Data.ToString());
-        }
-        ManualLogSource.Logged += Record;
         Host.Start();
-        ManualLogSource.Logged -= Record;
-        Assert.Empty(warnings);
+        Assert.Empty(Host.StartWarnings);
 
         var hud = new GameObject("HUD").AddComponent<HUDManager>();
         hud.clockNumber = new GameObject("Clock").AddComponent<TMPro.TextMeshProUGUI>();
