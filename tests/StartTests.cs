@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using BepInEx.Logging;
 using UnityEngine;
 using Xunit;
@@ -7,18 +8,19 @@ using Xunit;
 
 public class StartTests
 {
+    // The plug-in wakes once a process, as under BepInEx: record the warnings of whichever test starts the host.
+    static readonly List<string> warnings = new List<string>();
+
+    [ModuleInitializer]
+    internal static void RecordStartWarnings() => ManualLogSource.Logged += (sender, args) =>
+    {
+        if (Host.Plugin == null && args.Level <= LogLevel.Warning) warnings.Add(args.Data.ToString());
+    };
+
     [Fact]
     public void PluginStartsAndTranslatesTheClock()
     {
-        var warnings = new List<string>();
-        void Record(object sender, LogEventArgs args)
-        {
-            if (args.Level <= LogLevel.Warning) warnings.Add(args.Data.ToString());
-        }
-        ManualLogSource.Logged += Record;
-        Host.Stop();
         Host.Start();
-        ManualLogSource.Logged -= Record;
         Assert.Empty(warnings);
 
         var hud = new GameObject("HUD").AddComponent<HUDManager>();

@@ -75,6 +75,11 @@ namespace UnityEngine
         }
 
         public void SetActive(bool value) => activeSelf = value;
+        // Calls the named method on every component of the object, as Unity's SendMessage does.
+        public void SendMessage(string methodName)
+        {
+            foreach (Component component in components.ToArray()) MonoBehaviour.Invoke(component, methodName);
+        }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
