@@ -149,6 +149,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         MethodInfo translator = AccessTools.Method(typeof(ScrapDisplayPlugin), nameof(TranslateWeatherLine));
         foreach (CodeInstruction instruction in instructions)
         {
+            if (instruction.opcode == OpCodes.Ldstr && StatusText.TryGetValue((string)instruction.operand, out string status)) instruction.operand = status;
             yield return instruction;
             if (instruction.opcode == OpCodes.Ldloc_2) yield return new CodeInstruction(OpCodes.Call, translator);
         }

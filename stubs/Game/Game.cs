@@ -28,6 +28,14 @@ public class SelectableLevel
     public string LevelDescription;
     public string riskLevel;
     public int levelID;
+    public LevelWeatherType currentWeather = LevelWeatherType.None;
+}
+
+public enum LevelWeatherType { None = -1, DustClouds, Rainy, Stormy, Foggy, Flooded, Eclipsed }
+
+public class DialogueSegment
+{
+    public string speakerText, bodyText;
 }
 
 public class ScanNodeProperties : MonoBehaviour
@@ -70,7 +78,8 @@ public class HangarShipDoor : NetworkBehaviour
 
 public class ShipBuildModeManager : NetworkBehaviour
 {
-    public void CreateGhostObjectAndHighlight() { }
+    public void CreateGhostObjectAndHighlight() =>
+        HUDManager.Instance.buildModeControlTip.text = "Confirm: [B]   |   Rotate: [R]   |   Free Rotate: Hold [Alt]   |   Store: [X]";
 }
 
 public class GameNetworkManager : MonoBehaviour
@@ -87,6 +96,18 @@ namespace GameNetcodeStuff
         public Image cursorIcon;
         public InteractTrigger hoveringOverTrigger;
         public string playerUsername = "Player";
-        public void SetHoverTipAndCurrentInteractTrigger() { }
+        public float carryWeight = 1f;
+        public GameObject hitObject;
+        public void SetHoverTipAndCurrentInteractTrigger()
+        {
+            InteractTrigger trigger = hitObject == null ? null : hitObject.GetComponent<InteractTrigger>();
+            if (hitObject != null && hitObject.GetComponent<GrabbableObject>() != null) cursorTip.text = "Grab : [E]";
+            else if (trigger != null)
+            {
+                hoveringOverTrigger = trigger;
+                cursorTip.text = trigger.hoverTip;
+            }
+            else cursorTip.text = "";
+        }
     }
 }

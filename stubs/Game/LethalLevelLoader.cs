@@ -1,6 +1,7 @@
 // Stand-in for LethalLevelLoader: its registered levels, enemies and story logs, and the
 // TerminalManager methods that build their terminal pages.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace LethalLevelLoader
@@ -24,7 +25,7 @@ namespace LethalLevelLoader
 
     public static class PatchedContent
     {
-        public static List<ExtendedLevel> ExtendedLevels { get; } = new List<ExtendedLevel>();
+        public static List<ExtendedLevel> ExtendedLevels { get; } = StartOfRound.Moons.Select(level => new ExtendedLevel { SelectableLevel = level }).ToList();
     }
 
     public static class TerminalManager
