@@ -33,9 +33,9 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
                     '\t'
                 }, 3);
                 if (parts.Length >= 2)
-                    MoonDescriptions.Add(parts[0], parts[1].Replace(';', '\n'));
+                    MoonDescriptions[parts[0]] = parts[1].Replace(';', '\n');
                 if (parts.Length == 3)
-                    MoonInfoDescriptions.Add(parts[0], parts[2].Replace(" | ", "\n\n"));
+                    MoonInfoDescriptions[parts[0]] = parts[2].Replace(" | ", "\n\n");
             }
         }
         using(Stream stream = base.GetType().Assembly.GetManifestResourceStream("HudText.tsv"))
@@ -55,7 +55,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
             string line;
             while ((line = reader.ReadLine()) != null) {
                 string[] cells = line.Split('\t');
-                Names.Add(cells[0], cells[1]);
+                Names[cells[0]] = cells[1];
             }
         }
         var harmony = new Harmony("wesley.korean.scrapdisplay");

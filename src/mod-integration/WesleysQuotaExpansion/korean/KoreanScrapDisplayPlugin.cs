@@ -394,7 +394,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
                     text = f[2] + text.Substring(translated.Title.Length);
             }
             var entry = new TerminalLoreEntry(f[2], text);
-            LoreByAsset.Add(f[0], entry);
+            LoreByAsset[f[0]] = entry;
             foreach (string english in f[1].Split('/'))
                 LoreByEnglishTitle[english] = entry;
         }
