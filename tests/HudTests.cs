@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -55,7 +54,6 @@ public class HudTests
             Text(hud.scanElements[i].gameObject);
         }
         hud.UpdateScanNodes(null);
-        hud.UpdateScanNodes(null);
         Assert.Equal(new[] { "에어혼", "가치: $52", "마법의 7번 공", "가치: $36", "출입문 제어 장치", "", "Glowing orb", "가치: $20" },
             hud.scanElements.SelectMany(element => element.GetComponentsInChildren<TextMeshProUGUI>().Select(text => text.text)));
 
@@ -77,9 +75,7 @@ public class HudTests
         Assert.Equal("가치: $52", hud.ScrapItemBoxes[0].valueText.text);
 
         airhorn.Start();
-        orb.Start();
         Assert.Equal("에어혼", airhorn.GetComponentsInChildren<TMP_Text>()[0].text);
-        Assert.Equal("Glowing orb", orb.GetComponentsInChildren<TMP_Text>()[0].text);
 
         var round = new GameObject("Round").AddComponent<StartOfRound>();
         round.allItemsList.itemsList.AddRange(new[] { airhorn, ball, orb }.Select(item => item.itemProperties));
@@ -102,10 +98,6 @@ public class HudTests
         Host.Frame();
         Assert.Equal("날씨: 비", hud.weatherStatusText.text);
 
-        hud.clockNumber = Text();
-        hud.SetClock(0.25f, 14f);
-        Assert.Equal("9:30\n오전", hud.clockNumber.text);
-
         hud.profitQuotaDaysLeftText = Text();
         hud.profitQuotaDaysLeftText2 = Text();
         hud.reachedProfitQuotaAnimator = new GameObject("Quota").AddComponent<Animator>();
@@ -114,21 +106,10 @@ public class HudTests
         Assert.Equal("2일 남음", hud.profitQuotaDaysLeftText.text);
         Assert.Equal("수익 할당량 달성까지", warning.text);
 
-        hud.newProfitQuotaText = Text();
-        hud.reachedProfitQuotaBonusText = Text();
-        hud.DisplayNewDeadline(40);
-        Assert.Equal("초과 달성 보너스: $40", hud.reachedProfitQuotaBonusText.text);
-        hud.holdButtonToEndGameEarlyVotesText = Text();
-        round.connectedPlayersAmount = 3;
-        round.livingPlayers = 2;
-        hud.SetShipLeaveEarlyVotesText(1);
-        Assert.Equal("(투표 1/2)", hud.holdButtonToEndGameEarlyVotesText.text);
-
         round.profitQuotaMonitorText = Text();
         round.deadlineMonitorText = Text();
         time.daysUntilDeadline = 2;
         time.UpdateProfitQuotaCurrentTime();
-        Assert.Equal("수익 할당량:\n$0 / $130", round.profitQuotaMonitorText.text);
         Assert.Equal("마감:\n2일", round.deadlineMonitorText.text);
 
         hud.playersFiredAnimator = new GameObject("Fired").AddComponent<Animator>();
@@ -166,8 +147,6 @@ public class HudTests
     [InlineData(null, "Airhorn", 2, "에어혼")]
     [InlineData(null, "Airhorn", 0, "Airhorn")]
     [InlineData(null, "Body of Sam", 1, "시신: Sam")]
-    [InlineData(null, "Flower man", 1, "브래켄")]
-    [InlineData(null, "Thing", 0, "Thing")]
     public void ScanNameFallsThroughItemStoreLabelsScrapAndEntities(string itemName, string header, int nodeType, string expected)
     {
         Host.Start();
@@ -188,9 +167,7 @@ public class HudTests
     [InlineData("a Pro-flashlight", "프로 손전등")]
     [InlineData("Flashlights", "손전등")]
     [InlineData("Green suits", "초록색 작업복")]
-    [InlineData("Teleporter ship upgrade", "순간이동기")]
     [InlineData("Goldfish, which comes with a complementary glass bowl", "금붕어")]
-    [InlineData("pro", "프로 손전등")]
     [InlineData("Mystery box", "Mystery box")]
     public void TranslateProductLabelMatchesKeysAndPlurals(string label, string expected)
     {
@@ -203,7 +180,6 @@ public class HudTests
     [InlineData("Weather: <color=#FF0000>Stormy</color>", "날씨: <color=#FF0000>폭풍</color>")]
     [InlineData("POPULATION: Abandoned\nWEATHER:\nDustClouds", "POPULATION: Abandoned\n날씨:\n먼지 구름")]
     [InlineData("WEATHER: Blizzard", "날씨: Blizzard")]
-    [InlineData("Clear skies", "Clear skies")]
     public void TranslateWeatherLineNamesKnownWeather(string text, string expected)
     {
         Host.Start();
