@@ -26,7 +26,7 @@ namespace LethalLevelLoader
 
     public static class PatchedContent
     {
-        public static List<ExtendedLevel> ExtendedLevels { get; } = new List<ExtendedLevel>();
+        public static List<ExtendedLevel> ExtendedLevels { get; } = StartOfRound.Moons.Select(level => new ExtendedLevel { SelectableLevel = level }).ToList();
     }
 
     public static class TerminalManager
