@@ -106,16 +106,13 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
     {
         foreach (CodeInstruction instruction in instructions)
         {
-            bool recipeUpgrade = instruction.Calls(AccessTools.PropertyGetter(AccessTools.TypeByName("UpgradeBus"), "instance")) &&
-                                 instruction.opcode == OpCodes.Call;
+            bool recipeUpgrade = instruction.Calls(AccessTools.PropertySetter(typeof(TMP_Text), "text"));
             if (recipeUpgrade)
             {
                 var call = new CodeInstruction(OpCodes.Call, AccessTools.DeclaredMethod(typeof(ScrapDisplayPlugin), "TranslateRecipe"));
-                call.labels = instruction.labels;
-                call.blocks = instruction.blocks;
                 yield return call;
             }
-            else yield return instruction;
+            yield return instruction;
         }
     }
 
@@ -124,14 +121,12 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         foreach (CodeInstruction instruction in instructions)
         {
             bool selectedMaterial = instruction.opcode == OpCodes.Ldloc_1 && instruction.labels.Count > 0;
+            yield return instruction;
             if (selectedMaterial)
             {
                 var call = new CodeInstruction(OpCodes.Call, AccessTools.DeclaredMethod(typeof(ScrapDisplayPlugin), "TranslateCraftingMaterial"));
-                call.labels = instruction.labels;
-                call.blocks = instruction.blocks;
                 yield return call;
             }
-            else yield return instruction;
         }
     }
 

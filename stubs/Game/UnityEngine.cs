@@ -331,7 +331,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string name, LoadSceneMode mode)
         {
-            Scene loaded = scenes.Find(scene => scene.name == name);
+            Scene loaded = scenes.FindLast(scene => scene.name == name);
             if (loaded.data == null) loaded = CreateScene(name);
             loaded.data.isLoaded = true;
             sceneLoaded?.Invoke(loaded, mode);
