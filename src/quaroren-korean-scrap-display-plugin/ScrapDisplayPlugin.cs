@@ -40,7 +40,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         internal static WesleySubtitleTrack Read(TextReader reader)
         {
             WesleySubtitleTrack track = new WesleySubtitleTrack();
-            StringBuilder text = null;
+            bool inCue = false;
             int number = 0;
             for (string line; (line = reader.ReadLine()) != null; )
             {
@@ -48,13 +48,13 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
                 line = line.Trim();
                 if (line.Length == 0)
                 {
-                    text = null;
+                    inCue = false;
                     continue;
                 }
-                if (text != null)
+                if (inCue)
                 {
-                    track.Texts[track.Texts.Count - 1] += (text.Length == 0 ? "" : "\n") + line;
-                    text.Append(line);
+                    int last = track.Texts.Count - 1;
+                    track.Texts[last] += (track.Texts[last].Length == 0 ? "" : "\n") + line;
                     continue;
                 }
                 if (Regex.IsMatch(line, @"^\d+$")) continue;
@@ -63,7 +63,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
                 track.Starts.Add(Seconds(times, 1));
                 track.Ends.Add(Seconds(times, 5));
                 track.Texts.Add("");
-                text = new StringBuilder();
+                inCue = true;
             }
             return track;
         }
@@ -491,7 +491,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
             while ((line = reader.ReadLine()) != null)
             {
                 string[] columns = line.Split('\t');
-                if (columns.Length != 3 || columns[1] == "-" || columns[2] == "video" || line.StartsWith("#", StringComparison.Ordinal)) continue;
+                if (columns.Length != 3 || columns[1] == "-" || (columns[2] != "route" && columns[2] != "event")) continue;
                 using (Stream track = assembly.GetManifestResourceStream(columns[1]))
                 using (StreamReader trackReader = new StreamReader(track))
                     routeAudioSubtitles.Add(columns[0], WesleySubtitleTrack.Read(trackReader));
