@@ -23,6 +23,7 @@ public class SubtitleTests
         var loader = new GameObject("Cassette").AddComponent<LevelCassetteLoader>();
         loader.screenPlayer = loader.gameObject.AddComponent<VideoPlayer>();
         loader.tapes = new[] { new VideoClip { name = "WesleyTape1" }, new VideoClip { name = "WesleyTape2" } };
+        loader.routeHeaderText = loader.routeBodyText = new GameObject("Route").AddComponent<TextMeshProUGUI>();
         loader.OnNetworkSpawn();
         TextMeshProUGUI Label() => hud.transform.childCount == 0 ? null : hud.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
         string Shown() => Label()?.text;
