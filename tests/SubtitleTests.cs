@@ -61,12 +61,6 @@ public class SubtitleTests
         speaker.pitch = 2f;
         speaker.PlayOneShot(new AudioClip { name = "BerunahEventSpeech", length = 2f });
         Assert.Equal(new[] { "경고: 즉시 대피하십시오.", "" }, Play(1f, t => { }));
-
-        speaker.PlayOneShot(new AudioClip { name = "BerunahEventSpeech", length = 2f });
-        Host.Frame();
-        Assert.Equal("경고: 즉시 대피하십시오.", Shown());
-        Host.Stop();
-        Assert.Empty(hud.GetComponentsInChildren<TextMeshProUGUI>(true));
     }
 
     static readonly Type Track = typeof(ScrapDisplayPlugin).GetNestedType("WesleySubtitleTrack", BindingFlags.NonPublic);

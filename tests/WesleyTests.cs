@@ -61,7 +61,11 @@ public class WesleyTests
         Assert.Equal("!!!경고!!!\n조난 신호 수신:\n자동 발신 메시지입니다.\n자동항법 함선 상태 위급\n승무원 상태: 응답 없음\n" +
             "자동항법 상태: 응답 없음\n항법 상태: 응답 없음\nForestGiant\nArrival in 3 days", counter.warningText.text);
 
+        var hud = Make<HUDManager>("HUDManager");
+        hud.tipsPanelHeader = (TextMeshProUGUI)Label("TipHeader", "");
+        hud.tipsPanelBody = (TextMeshProUGUI)Label("TipBody", "");
         CustomStoryLogs.CustomStoryLogs.ReceiveUnlockMsgFromServer("Factory memo");
+        Assert.Equal("사용자 지정 기록", hud.tipsPanelHeader.text);
         string page = "SIGURD'S LOG ENTRIES\n\nFirst log\n";
         TerminalPatches.AddCustomLogsToTerminalDisplay(ref page);
         Assert.Equal("SIGURD'S LOG ENTRIES\n\nFirst log\n\n사용자 지정 기록\n\nFactory memo\n\n", page);
@@ -134,6 +138,7 @@ public class WesleyTests
             var hud = Make<HUDManager>("HUDManager");
             hud.planetInfoHeaderText = (TextMeshProUGUI)Label("Header", "CELESTIAL BODY: " + planet);
             hud.planetInfoSummaryText = (TextMeshProUGUI)Label("Summary", "");
+            hud.planetRiskLevelText = (TextMeshProUGUI)Label("Risk", "");
             var landing = (IEnumerator)typeof(StartOfRound).GetMethod("openingDoorsSequence", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(StartOfRound.Instance, null);
             while (landing.MoveNext()) { }
         }
