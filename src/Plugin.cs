@@ -252,7 +252,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
             : verbText;
         string args = verb.Groups["args"].Value;
 
-        foreach (KeyValuePair<string, string> option in TerminalUtilsOptions)
+        foreach (KeyValuePair<string, string> option in TerminalUtilsOptions.OrderByDescending(option => option.Value.Length))
         {
             args = Regex.Replace(
                 args,

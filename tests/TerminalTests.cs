@@ -9,6 +9,7 @@ public class TerminalTests
     static Terminal Open()
     {
         Host.Start();
+        TerminalFormatter.Plugin.MoonsNode.Value = TerminalFormatter.Plugin.StoreNode.Value = BaconTerminal.TerminalLook.ModernPages = false;
         Terminal terminal = new GameObject("Terminal").AddComponent<Terminal>();
         terminal.BeginUsingTerminal();
         return terminal;

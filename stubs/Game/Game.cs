@@ -28,7 +28,10 @@ public class SelectableLevel
     public string LevelDescription;
     public string riskLevel;
     public int levelID;
+    public LevelWeatherType currentWeather = LevelWeatherType.None;
 }
+
+public enum LevelWeatherType { None = -1, DustClouds, Rainy, Stormy, Foggy, Flooded, Eclipsed }
 
 public class ScanNodeProperties : MonoBehaviour
 {

@@ -11,6 +11,7 @@ namespace LethalLevelLoader
         public SelectableLevel SelectableLevel;
         public TerminalNode InfoNode;
         public TerminalNode RouteNode;
+        public Dictionary<DunGen.DungeonFlow, int> DungeonFlows = new Dictionary<DunGen.DungeonFlow, int>();
     }
 
     public class ExtendedEnemyType : ScriptableObject
@@ -31,7 +32,9 @@ namespace LethalLevelLoader
 
     public static class TerminalManager
     {
-        public static string GetSimulationResultsText(ExtendedLevel extendedLevel) => "";
+        public static string GetSimulationResultsText(ExtendedLevel extendedLevel) =>
+            "Simulating arrival to " + extendedLevel.SelectableLevel.PlanetName + "\nAnalyzing potential remnants found on surface. \nListing generated probabilities below.\n____________________________ \n\nPOSSIBLE STRUCTURES: \n" +
+            string.Concat(extendedLevel.DungeonFlows.Select(flow => "* " + flow.Key.name + "  //  Chance: " + (100f * flow.Value / extendedLevel.DungeonFlows.Values.Sum()).ToString("0.##") + "%\n"));
         public static void CreateEnemyTypeTerminalData(ExtendedEnemyType extendedEnemyType)
         {
             Terminal terminal = Object.FindObjectsOfType<Terminal>().Last();

@@ -49,6 +49,7 @@ public class Terminal : NetworkBehaviour
     public bool terminalInUse;
     public TerminalNode currentNode;
     public Item[] buyableItemsList;
+    public SelectableLevel[] moonsCatalogueList;
     public List<TerminalNode> enemyFiles = new List<TerminalNode>();
     public List<TerminalNode> logEntryFiles = new List<TerminalNode>();
     public int groupCredits = 60;
@@ -181,12 +182,14 @@ public class Terminal : NetworkBehaviour
         TerminalKeyword route = Word("route", isVerb: true), info = Word("info", isVerb: true), buy = Word("buy", isVerb: true), view = Word("view", isVerb: true);
         var routes = new List<CompatibleNoun>();
         var infos = new List<CompatibleNoun>();
+        var levels = new List<SelectableLevel>();
         foreach ((string word, string planet, string page) in new[] {
             ("experimentation", "41-Experimentation", "41-EXPERIMENTATION\n----------------------\n\nPOPULATION: Abandoned\nCONDITIONS: Arid. Thick haze, worsened by industrial artifacts.\nFAUNA: Unknown\n\nHistory: Its first recorded contact was in 2012. It was tested on by a failing mining firm.\n\n"),
             ("assurance", "220-Assurance", "220-ASSURANCE\n----------------------\n\nPOPULATION: Abandoned\nCONDITIONS: Rocky terrain with strong winds.\nFAUNA: A handful of species dominate.\n\nHistory: It is the twin of Experimentation.\n\n"),
             ("company", "the Company building", "THE COMPANY BUILDING\n----------------------\n\nThe Company is buying your goods at [companyBuyingPercent].\n\n") })
         {
             TerminalKeyword moon = Word(word);
+            if (word != "company") levels.Add(new SelectableLevel { PlanetName = planet, levelID = levels.Count });
             TerminalNode go = Node(word + "RouteConfirm", "Routing autopilot to " + planet + ".\nYour new balance is [playerCredits].\n\nPlease enjoy your flight.\n\n");
             go.isConfirmationNode = true;
             routes.Add(Noun(moon, Node(word + "Route", "The cost to route to " + planet + " is [totalCost]. It is \ncurrently [currentPlanetTime] on this moon.\n\nPlease CONFIRM or DENY.\n\n", 0, Noun(confirm, go), Noun(deny, cancelRoute))));
@@ -214,6 +217,7 @@ public class Terminal : NetworkBehaviour
         TerminalNode firstLog = Node("LogFile1", "FIRST LOG - JULY 4\n\nI have been put in charge of the crew. The pay is bad, but the Company says that will change.\n\n");
         firstLog.storyLogFileID = 0;
         logEntryFiles.Add(firstLog);
+        moonsCatalogueList = levels.ToArray();
         route.compatibleNouns = routes.ToArray();
         info.compatibleNouns = infos.ToArray();
         buy.compatibleNouns = buys.ToArray();
