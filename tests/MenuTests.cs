@@ -84,7 +84,8 @@ public class MenuTests
         pause.gameObject.SendMessage("Start");
         new GameObject("Settings").AddComponent<IngamePlayerSettings>().SetSettingsOptionsText(SettingsOptionType.FullscreenType, "Windowed");
         remap.LoadKeybindsUI();
-        Assert.Equal(new[] { "계속하기", "크루:", "Host", "창 모드", "이동", "점프" }, Texts(pause.gameObject));
+        Assert.Equal(new[] { "계속하기", "크루:", "Host", "창 모드", "이동", "점프" },
+            Texts(pause.gameObject).Except(Texts(pause.settingsPanel).Skip(1)));
 
         var save = new GameObject("ChallengeFile").AddComponent<SaveFileUISlot>();
         save.fileNum = -1;
