@@ -22,8 +22,11 @@ public class AllItemsList
     public List<Item> itemsList = new List<Item>();
 }
 
+public enum LevelWeatherType { None = -1, DustClouds, Rainy, Stormy, Foggy, Flooded, Eclipsed }
+
 public class SelectableLevel
 {
+    public LevelWeatherType currentWeather = LevelWeatherType.None;
     public string PlanetName;
     public string LevelDescription;
     public string riskLevel;
@@ -47,7 +50,11 @@ public class GrabbableObject : NetworkBehaviour
     public virtual void GrabItem() { }
     public virtual void EquipItem() { }
     public virtual void LoadItemSaveData(int saveData) { }
-    public virtual void SetControlTipsForItem() { }
+    public virtual void SetControlTipsForItem()
+    {
+        TextMeshProUGUI[] lines = HUDManager.Instance.controlTipLines;
+        for (int i = 0; i < lines.Length; i++) lines[i].text = i < itemProperties.toolTips.Length ? itemProperties.toolTips[i] : "";
+    }
 }
 
 public class InteractTrigger : MonoBehaviour
@@ -64,8 +71,10 @@ public class PlayerLevel
 public class HangarShipDoor : NetworkBehaviour
 {
     public GameObject hydraulicsDisplay;
-    void Start() { }
-    public void SetScreenDisplay() { }
+    public TextMeshProUGUI doorPowerDisplay;
+    public float doorPower = 1f;
+    void Start() => SetScreenDisplay();
+    public void SetScreenDisplay() => doorPowerDisplay.text = (int)(doorPower * 100f) + "%";
 }
 
 public class ShipBuildModeManager : NetworkBehaviour

@@ -20,7 +20,8 @@ public partial class HUDManager : NetworkBehaviour
     void Awake() => Instance = this;
     void Start() { }
     void Update() { }
-    public void HideHUD(bool hide) { }
+    public bool hudHidden;
+    public void HideHUD(bool hide) => hudHidden = hide;
     public void FillEndGameStats() { }
     public void ShowPlayersFiredScreen(bool show) { }
     public void SetShipLeaveEarlyVotesText(int votes) { }
@@ -62,6 +63,7 @@ public partial class StartOfRound : NetworkBehaviour
 public class TimeOfDay : NetworkBehaviour
 {
     public static TimeOfDay Instance;
+    public int profitQuota, quotaFulfilled, daysUntilDeadline;
     void Awake() => Instance = this;
     public void SetShipLeaveEarlyClientRpc(float timeToLeaveEarly, int votes) { }
     public void ShipFullCapacityMidnightClientRpc() { }
