@@ -55,7 +55,11 @@ public class GrabbableObject : NetworkBehaviour
     public virtual void GrabItem() { }
     public virtual void EquipItem() { }
     public virtual void LoadItemSaveData(int saveData) { }
-    public virtual void SetControlTipsForItem() { }
+    public virtual void SetControlTipsForItem()
+    {
+        TextMeshProUGUI[] lines = HUDManager.Instance.controlTipLines;
+        for (int i = 0; i < lines.Length; i++) lines[i].text = i < itemProperties.toolTips.Length ? itemProperties.toolTips[i] : "";
+    }
 }
 
 public class InteractTrigger : MonoBehaviour
@@ -72,8 +76,10 @@ public class PlayerLevel
 public class HangarShipDoor : NetworkBehaviour
 {
     public GameObject hydraulicsDisplay;
-    void Start() { }
-    public void SetScreenDisplay() { }
+    public TextMeshProUGUI doorPowerDisplay;
+    public float doorPower = 1f;
+    void Start() => SetScreenDisplay();
+    public void SetScreenDisplay() => doorPowerDisplay.text = (int)(doorPower * 100f) + "%";
 }
 
 public class ShipBuildModeManager : NetworkBehaviour

@@ -36,7 +36,8 @@ public partial class HUDManager : NetworkBehaviour
         if (weatherStatusText != null) weatherStatusText.text = weather;
         if (totalValueText != null && totalScrapScanned > 0) totalValueText.text = string.Format("${0}", totalScrapScanned);
     }
-    public void HideHUD(bool hide) { }
+    public bool hudHidden;
+    public void HideHUD(bool hide) => hudHidden = hide;
     public void FillEndGameStats(EndOfGameStats stats, int scrapCollected = 0)
     {
         for (int i = 0; i < stats.allPlayerStats.Length && i < statsUIElements.playerNotesText.Length; i++)
