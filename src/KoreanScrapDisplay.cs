@@ -335,9 +335,10 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
 
     static void TranslateScanTotal(HUDManager __instance) {
         TMP_Text total = __instance.totalValueText;
-        if (total != null && !string.IsNullOrEmpty(total.text)) {
-            string translated = TranslateHud(total.text);
-            if (translated != total.text) total.text = translated;
+        if (total == null || total.transform.parent == null) return;
+        foreach (TMP_Text label in total.transform.parent.GetComponentsInChildren<TMP_Text>(true)) {
+            string translated = TranslateHud(label.text);
+            if (translated != label.text) label.text = translated;
         }
     }
 

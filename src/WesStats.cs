@@ -443,6 +443,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			this.Patch(harmony, AccessTools.Method(type, text, null, null), transpiler);
 		}
+		this.Logger.LogInfo(typeName + " HUD texts: Korean literals enabled.");
 	}
 
 	private static string RenderFormatterTitle(object header, string title, int width)

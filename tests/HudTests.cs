@@ -95,8 +95,13 @@ public class HudTests
         var time = new GameObject("Time").AddComponent<TimeOfDay>();
         round.currentLevel = new SelectableLevel { PlanetName = "41 Experimentation", currentWeather = LevelWeatherType.Rainy };
         hud.weatherStatusText = Text();
+        var scanTotal = new GameObject("ScanTotal");
+        TextMeshProUGUI totalLabel = Text(scanTotal, "TOTAL:");
+        hud.totalValueText = Text(scanTotal);
+        hud.totalScrapScanned = 88;
         Host.Frame();
         Assert.Equal("날씨: 비", hud.weatherStatusText.text);
+        Assert.Equal("합계: $88", totalLabel.text + " " + hud.totalValueText.text);
 
         hud.profitQuotaDaysLeftText = Text();
         hud.profitQuotaDaysLeftText2 = Text();
