@@ -40,7 +40,7 @@ public class TerminalTests
     [InlineData("other", ">모니터 보기\n메인 모니터의 지도 카메라를 켜고 끕니다.")]
     [InlineData("moons", "* 회사 건물   // 매입률 30%.\n\n* 익스페리멘테이션")]
     [InlineData("store", "* 철제 삽<pos=57%>가격: $30")]
-    [InlineData("info experimentation", "41-익스페리멘테이션\n----------------------\n\n익스페리멘테이션\n\n인구: 버려짐")]
+    [InlineData("info experimentation", "41-익스페리멘테이션\n----------------------\n\n인구: 버려짐")]
     [InlineData("route assurance", "220-어슈어런스 항로 설정 비용: $0. 현지 날씨: 맑음.\n\n확인[C] 또는 취소[D]를 입력하세요.")]
     [InlineData("route assurance|confirm", "220-어슈어런스(으)로 항로를 설정합니다.\n남은 크레딧: $60.")]
     [InlineData("buy shovel 2|deny", "\n\n\n주문을 취소했습니다.")]
