@@ -290,8 +290,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
     {
         if (scene.name == "SpecialPlaceScene" || scene.name == "FilitriosScene" || scene.name == "EndScene" || scene.name == "RepressScene")
             foreach (Material material in Resources.FindObjectsOfTypeAll<Material>()) TranslateWesleyTextureMaterial(material, false);
-        HUDManager hud = HUDManager.Instance;
-        TMP_FontAsset hudFont = hud == null || hud.planetInfoHeaderText == null ? null : hud.planetInfoHeaderText.font;
+        TMP_FontAsset hudFont = GetQuarorenHudFont();
         foreach (GameObject root in scene.GetRootGameObjects())
         {
             bool warning = root.name == "ShipWarningDisplay";
@@ -347,22 +346,17 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
     static Dictionary<string, TextureRegistration> ReadTextureRegistry()
     {
         var registry = new Dictionary<string, TextureRegistration>(StringComparer.Ordinal);
-        using (System.IO.Stream stream = typeof(ScrapDisplayPlugin).Assembly.GetManifestResourceStream("WesleyTextures.tsv"))
-        using (var reader = new System.IO.StreamReader(stream))
+        foreach (KeyValuePair<string, string> row in ReadTerminalTable("WesleyTextures.tsv"))
         {
-            for (string line; (line = reader.ReadLine()) != null; )
+            string[] cells = row.Value.Split('\t');
+            registry.Add(row.Key, new TextureRegistration
             {
-                if (line.Length == 0 || line[0] == '#') continue;
-                string[] cells = line.Split('\t');
-                registry.Add(cells[0], new TextureRegistration
-                {
-                    Path = cells[0],
-                    Texture = cells[1],
-                    Width = int.Parse(cells[2]),
-                    Height = int.Parse(cells[3]),
-                    ToyStore = cells.Length > 4 && cells[4] == "toystore"
-                });
-            }
+                Path = row.Key,
+                Texture = cells[0],
+                Width = int.Parse(cells[1]),
+                Height = int.Parse(cells[2]),
+                ToyStore = cells.Length > 3 && cells[3] == "toystore"
+            });
         }
         return registry;
     }
