@@ -42,11 +42,15 @@ namespace TMPro
         public void SetVerticesDirty() => Rebuild();
         public void Rebuild() => GenerateTextMesh();
 
-        protected virtual void GenerateTextMesh() =>
-            renderedFontSize = enableAutoSizing ? Mathf.Max(m_fontSizeMin, Mathf.Min(m_fontSize, m_fontSizeMax)) : m_fontSize;
+        protected virtual void GenerateTextMesh() { }
     }
 
-    public class TextMeshProUGUI : TMP_Text { }
+    // Draws in its own override of GenerateTextMesh, as TextMeshPro does.
+    public class TextMeshProUGUI : TMP_Text
+    {
+        protected override void GenerateTextMesh() =>
+            renderedFontSize = enableAutoSizing ? Mathf.Max(m_fontSizeMin, Mathf.Min(m_fontSize, m_fontSizeMax)) : m_fontSize;
+    }
 
     public class TMP_InputField : MonoBehaviour
     {

@@ -313,7 +313,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
     private void InitializeFontRendering(Harmony harmony)
     {
         // Each render of Korean text draws at the reduced sizes; the text keeps its own sizes afterwards.
-        harmony.Patch(AccessTools.Method(typeof(TMP_Text), "GenerateTextMesh"),
+        harmony.Patch(AccessTools.Method(typeof(TextMeshProUGUI), "GenerateTextMesh"),
             prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(ReduceKoreanFontRender)),
             finalizer: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(RestoreKoreanFontRender)));
         Logger.LogInfo("Font rendering: Korean text fitted at " + GeneralTextScale + " of its size.");
