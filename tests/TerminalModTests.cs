@@ -39,6 +39,7 @@ public class TerminalModTests
     [InlineData("store", true, "<pos=2%>무전기<pos=54%><pos=54%><pos=67%>$12<pos=85%>\n\n<pos=2%>함선 설비<pos=54%><pos=54%><pos=67%>가격<pos=85%>\n")]
     [InlineData("업그레이드", false, "\n\n<pos=2%>Beekeeper<pos=60%>●○○○<pos=82%>$450\n<pos=2%>Protein Powder<pos=60%>○○○<pos=82%>$1000\n<pos=2%>Bigger Lungs<pos=60%>●●●<pos=82%>MAX LEVEL\n")]
     [InlineData("help", false, "\n>업그레이드 [LGU]\n")]
+    [InlineData("route assurance", false, "220-어슈어런스 항로 설정 비용: $0. 현지 날씨: 비.")]
     public void ModPagesShowInKoreanColumns(string lines, bool modernPages, string page) => Assert.Contains(page, Run(lines, modernPages));
 
     [Fact]
@@ -66,12 +67,11 @@ public class TerminalModTests
     [Fact]
     public void SimulationResultShowsInKorean()
     {
-        Host.Start();
-        var level = new ExtendedLevel { SelectableLevel = new SelectableLevel { PlanetName = "41 Experimentation" } };
+        ExtendedLevel level = PatchedContent.ExtendedLevels[1];
         level.DungeonFlows[new DunGen.DungeonFlow { name = "GreenhouseFlow" }] = 1;
         level.DungeonFlows[new DunGen.DungeonFlow { name = "Level1Flow" }] = 3;
-        Assert.Equal("착륙 시뮬레이션: 41 익스페리멘테이션\n지표의 구조물 흔적을 분석합니다. \n구조물별 등장 확률을 표시합니다.\n____________________________ \n\n등장 가능한 구조물: \n* 온실  //  Chance: 25%\n* Level1Flow  //  Chance: 75%\n",
-            TerminalManager.GetSimulationResultsText(level));
+        Assert.Contains("착륙 시뮬레이션: 220 어슈어런스\n지표의 구조물 흔적을 분석합니다. \n구조물별 등장 확률을 표시합니다.\n____________________________ \n\n등장 가능한 구조물: \n* 온실  //  Chance: 25%\n* Level1Flow  //  Chance: 75%\n",
+            Run("simulate assurance", false));
     }
 
     [Theory]

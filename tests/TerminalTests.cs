@@ -44,6 +44,7 @@ public class TerminalTests
     [InlineData("route assurance", "220-어슈어런스 항로 설정 비용: $0. 현지 날씨: 맑음.\n\n확인[C] 또는 취소[D]를 입력하세요.")]
     [InlineData("route assurance|confirm", "220-어슈어런스(으)로 항로를 설정합니다.\n남은 크레딧: $60.")]
     [InlineData("buy shovel 2|deny", "\n\n\n주문을 취소했습니다.")]
+    [InlineData("구매 무전기 2|확인", "주문 완료: 무전기 2개 남은 크레딧: $36.")]
     [InlineData("bestiary", "생물 파일을 보려면 이름과 함께 \"정보\"를 입력하세요.\n---------------------------------\n\n올가미 벼룩")]
     [InlineData("info snare flea", "\n\n\n올가미 벼룩\n\n시거드의 위험도: 50%")]
     [InlineData("view first", "\n\n\n첫 번째 기록 - 7월 4일\n\n")]

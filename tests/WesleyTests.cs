@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using CustomStoryLogs;
-using CustomStoryLogs.Patches;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -66,9 +65,12 @@ public class WesleyTests
         hud.tipsPanelBody = (TextMeshProUGUI)Label("TipBody", "");
         CustomStoryLogs.CustomStoryLogs.ReceiveUnlockMsgFromServer("Factory memo");
         Assert.Equal("사용자 지정 기록", hud.tipsPanelHeader.text);
-        string page = "SIGURD'S LOG ENTRIES\n\nFirst log\n";
-        TerminalPatches.AddCustomLogsToTerminalDisplay(ref page);
-        Assert.Equal("SIGURD'S LOG ENTRIES\n\nFirst log\n\n사용자 지정 기록\n\nFactory memo\n\n", page);
+        var terminal = Make<Terminal>("Terminal");
+        terminal.BeginUsingTerminal();
+        terminal.screenText.text += "sigurd";
+        terminal.textAdded = "sigurd".Length;
+        terminal.OnSubmit();
+        Assert.EndsWith("\n첫 번째 기록 - 7월 4일\n\n사용자 지정 기록\n\nFactory memo\n\n", terminal.screenText.text);
 
         var tool = Make<PlacementTool>("PlacementTool");
         tool.Start();

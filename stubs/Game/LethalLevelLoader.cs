@@ -1,5 +1,6 @@
 // Stand-in for LethalLevelLoader: its registered levels, enemies and story logs, and the
-// TerminalManager methods that build their terminal pages and add them to the game's terminal.
+// TerminalManager methods that build their terminal pages and add them to the game's terminal
+// (its plug-in, in stubs/Mods/LethalLevelLoader.cs, patches the simulate command into the terminal).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -32,6 +33,25 @@ namespace LethalLevelLoader
 
     public static class TerminalManager
     {
+        static readonly Dictionary<TerminalNode, ExtendedLevel> SimulateNodes =
+            PatchedContent.ExtendedLevels.ToDictionary(level => new TerminalNode { name = "Simulate" + level.SelectableLevel.PlanetName }, level => level);
+
+        // Its postfix on Terminal.Awake: the verb simulate, with each level's moon as its noun.
+        public static void CreateSimulateKeyword(Terminal __instance)
+        {
+            TerminalKeyword[] keywords = __instance.terminalNodes.allKeywords;
+            var simulate = new TerminalKeyword { name = "simulate", word = "simulate", isVerb = true };
+            simulate.compatibleNouns = SimulateNodes.Select(page => new CompatibleNoun { result = page.Key,
+                noun = keywords.First(keyword => page.Value.SelectableLevel.PlanetName.ToLower().EndsWith(" " + keyword.word)) }).ToArray();
+            __instance.terminalNodes.allKeywords = keywords.Append(simulate).ToArray();
+        }
+
+        // Its prefix on Terminal.LoadNewNode: a simulate page is the level's simulation results.
+        public static void OnBeforeLoadNewNode(TerminalNode node)
+        {
+            if (SimulateNodes.TryGetValue(node, out ExtendedLevel level)) node.displayText = GetSimulationResultsText(level);
+        }
+
         public static string GetSimulationResultsText(ExtendedLevel extendedLevel) =>
             "Simulating arrival to " + extendedLevel.SelectableLevel.PlanetName + "\nAnalyzing potential remnants found on surface. \nListing generated probabilities below.\n____________________________ \n\nPOSSIBLE STRUCTURES: \n" +
             string.Concat(extendedLevel.DungeonFlows.Select(flow => "* " + flow.Key.name + "  //  Chance: " + (100f * flow.Value / extendedLevel.DungeonFlows.Values.Sum()).ToString("0.##") + "%\n"));

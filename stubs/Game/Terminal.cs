@@ -1,5 +1,5 @@
 // Stand-in for the game's terminal: Terminal with its node list, nodes, keywords and nouns, and a small
-// vanilla catalogue built in code (help, other, three moons, a store, one bestiary entry, one story log).
+// vanilla catalogue built in code (help, other, three moons, a store, one bestiary entry, one story log and the log list).
 // Typed words are matched against the keywords and the node's page is put through TextPostProcess.
 using System;
 using System.Collections.Generic;
@@ -29,6 +29,7 @@ public class TerminalNode : ScriptableObject
     public int creatureFileID = -1;
     public string creatureName;
     public int storyLogFileID = -1;
+    public int displayPlanetInfo = -1;
     public int buyItemIndex = -1;
     public int itemCost;
     public bool isConfirmationNode;
@@ -112,15 +113,13 @@ public class Terminal : NetworkBehaviour
         return match?.result ?? terminalNodes.specialNodes[2];
     }
 
+    // A keyword that is the word, else one that starts with the longest start of the word (three letters at least).
     TerminalKeyword ParseWord(string word)
     {
-        TerminalKeyword prefixed = null;
-        foreach (TerminalKeyword keyword in terminalNodes.allKeywords)
-        {
-            if (keyword.word == word) return keyword;
-            if (prefixed == null && word.Length >= 3 && keyword.word.StartsWith(word)) prefixed = keyword;
-        }
-        return prefixed;
+        TerminalKeyword match = terminalNodes.allKeywords.FirstOrDefault(keyword => keyword.word == word);
+        for (int length = word.Length; match == null && length >= 3; length--)
+            match = terminalNodes.allKeywords.FirstOrDefault(keyword => keyword.word.StartsWith(word.Substring(0, length)));
+        return match;
     }
 
     static string RemovePunctuation(string text) =>
@@ -137,6 +136,7 @@ public class Terminal : NetworkBehaviour
 
     public string TextPostProcess(string modifiedDisplayText, TerminalNode node)
     {
+        LevelWeatherType weather = node.displayPlanetInfo < 0 ? LevelWeatherType.None : moonsCatalogueList[node.displayPlanetInfo].currentWeather;
         var items = new StringBuilder();
         foreach (CompatibleNoun product in Verb("buy").compatibleNouns.Where(product => product.result.buyItemIndex >= 0))
             items.Append("\n* " + buyableItemsList[product.result.buyItemIndex].itemName + "  //  Price: $" + product.result.itemCost);
@@ -144,12 +144,13 @@ public class Terminal : NetworkBehaviour
             .Replace("[currentDay]", DateTime.Now.DayOfWeek.ToString())
             .Replace("[numberOfItemsOnRoute]", "")
             .Replace("[companyBuyingPercent]", (int)Math.Round(companyBuyingRate * 100f) + "%")
-            .Replace("[currentPlanetTime]", "mild weather")
+            .Replace("[currentPlanetTime]", weather == LevelWeatherType.None ? "mild weather" : weather.ToString().ToLower())
             .Replace("[variableAmount]", playerDefinedAmount.ToString())
             .Replace("[totalCost]", "$" + totalCost)
             .Replace("[playerCredits]", "$" + groupCredits)
             .Replace("[buyableItemsList]", items.ToString())
-            .Replace("[currentScannedEnemiesList]", string.Concat(enemyFiles.Select(file => "\n" + file.creatureName)));
+            .Replace("[currentScannedEnemiesList]", string.Concat(enemyFiles.Select(file => "\n" + file.creatureName)))
+            .Replace("[currentUnlockedLogsList]", string.Concat(logEntryFiles.Select(file => "\n" + file.creatureName)));
     }
 
     internal TerminalKeyword Verb(string word) => terminalNodes.allKeywords.First(keyword => keyword.isVerb && keyword.word == word);
@@ -178,6 +179,7 @@ public class Terminal : NetworkBehaviour
         Word("other", Node("OtherCommands", "Other commands:\n\n>VIEW MONITOR\nTo toggle on AND off the main monitor's map cam\n\n>SWITCH [Player name]\nTo switch view to a player on the main monitor\n\n>PING [Radar booster name]\nTo make a radar booster play a noise.\n\n>TRANSMIT [message]\nTo transmit a message with the signal translator\n\n>SCAN\nTo scan for the number of items left on the current planet.\n\n"));
         Word("moons", Node("MoonsCatalogue", "Welcome to the exomoons catalogue.\nTo route the autopilot to a moon, use the word ROUTE.\nTo learn about any moon, use INFO.\n____________________________\n\n* The Company building   //   Buying at [companyBuyingPercent].\n\n* Experimentation\n* Assurance\n\n"));
         Word("store", Node("0_StoreHub", "Welcome to the Company store.\nUse words BUY and INFO on any item.\nOrder items in bulk by typing a number.\n____________________________\n\n[buyableItemsList]\n\nSHIP UPGRADES:\n* Green suit  //  Price: $60\n\n"));
+        Word("sigurd", Node("0_LogsHub", "SIGURD'S LOG ENTRIES\n\nTo read a log, use keyword \"VIEW\" before its name.\n----------------------------\n[currentUnlockedLogsList]\n\n"));
         Word("bestiary", Node("0_Bestiary", "BESTIARY\n\nTo access a creature file, type \"INFO\" after its name.\n---------------------------------\n[currentScannedEnemiesList]\n\n"));
         TerminalKeyword route = Word("route", isVerb: true), info = Word("info", isVerb: true), buy = Word("buy", isVerb: true), view = Word("view", isVerb: true);
         var routes = new List<CompatibleNoun>();
@@ -192,7 +194,9 @@ public class Terminal : NetworkBehaviour
             if (word != "company") levels.Add(new SelectableLevel { PlanetName = planet, levelID = levels.Count });
             TerminalNode go = Node(word + "RouteConfirm", "Routing autopilot to " + planet + ".\nYour new balance is [playerCredits].\n\nPlease enjoy your flight.\n\n");
             go.isConfirmationNode = true;
-            routes.Add(Noun(moon, Node(word + "Route", "The cost to route to " + planet + " is [totalCost]. It is \ncurrently [currentPlanetTime] on this moon.\n\nPlease CONFIRM or DENY.\n\n", 0, Noun(confirm, go), Noun(deny, cancelRoute))));
+            TerminalNode choose = Node(word + "Route", "The cost to route to " + planet + " is [totalCost]. It is \ncurrently [currentPlanetTime] on this moon.\n\nPlease CONFIRM or DENY.\n\n", 0, Noun(confirm, go), Noun(deny, cancelRoute));
+            choose.displayPlanetInfo = word == "company" ? -1 : levels.Count - 1;
+            routes.Add(Noun(moon, choose));
             infos.Add(Noun(moon, Node(word[0].ToString().ToUpper() + word.Substring(1) + "Info", page)));
         }
         buyableItemsList = new[] { "Flashlight", "Shovel", "Walkie-talkie" }.Select(name => new Item { itemName = name }).ToArray();
@@ -215,6 +219,7 @@ public class Terminal : NetworkBehaviour
         enemyFiles.Add(snareFlea);
         infos.Add(Noun(Word("snare flea"), snareFlea));
         TerminalNode firstLog = Node("LogFile1", "FIRST LOG - JULY 4\n\nI have been put in charge of the crew. The pay is bad, but the Company says that will change.\n\n");
+        firstLog.creatureName = "First log - July 4";
         firstLog.storyLogFileID = 0;
         logEntryFiles.Add(firstLog);
         moonsCatalogueList = levels.ToArray();

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Text;
 using BepInEx;
+using HarmonyLib;
 using TMPro;
 using UnityEngine;
 
@@ -12,6 +13,9 @@ namespace CustomStoryLogs
     public class CustomStoryLogs : BaseUnityPlugin
     {
         public static readonly List<string> UnlockedLogs = new List<string>();
+
+        void Awake() => new Harmony("Yorimor.CustomStoryLogs").Patch(AccessTools.Method(typeof(Terminal), "TextPostProcess"),
+            postfix: new HarmonyMethod(typeof(Patches.TerminalPatches), nameof(Patches.TerminalPatches.AddCustomLogsToTerminalDisplay)));
 
         public static void ReceiveUnlockMsgFromServer(string logTitle)
         {
