@@ -273,6 +273,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
 			["Tell autopilot ship to leave early : [R-trigger] (Hold)"] = "조기 이륙 투표: [R-trigger] 길게 누르기",
 			["TIP!: Hold [R-Trigger] to vote for the autopilot ship to leave early."] = "팁! [R-Trigger]을 길게 눌러 조기 이륙에 투표하세요.",
 			["Tell autopilot ship to leave early : [RMB] (Hold)"] = "조기 이륙 투표: [RMB] 길게 누르기",
+			["Voted for ship to leave early"] = "조기 이륙 투표 완료",
 			["TIP!: Hold [RMB] to vote for the autopilot ship to leave early."] = "팁! [RMB]을 길게 눌러 조기 이륙에 투표하세요."
 		};
 		WeatherNames = new(StringComparer.OrdinalIgnoreCase) {

@@ -51,14 +51,16 @@ public class HudModTests
         (round.profitQuotaMonitorText, round.deadlineMonitorText) = (Text(), Text());
         var time = new GameObject("Time").AddComponent<TimeOfDay>();
         (time.quotaFulfilled, time.profitQuota, time.daysUntilDeadline) = (130, 300, 3);
-        var monitors = new[] { MonitorsHelper._weatherMonitorTexts, MonitorsHelper._fancyWeatherMonitorTexts, MonitorsHelper._moonMonitorTexts };
+        var monitors = new[] { MonitorsHelper._weatherMonitorTexts, MonitorsHelper._fancyWeatherMonitorTexts, MonitorsHelper._moonMonitorTexts, MonitorsHelper._shipScrapMonitorTexts };
         foreach (List<TextMeshProUGUI> list in monitors) list.Add(Text());
         MonitorsHelper.UpdateWeatherMonitors();
+        MonitorsHelper.UpdateShipScrapMonitors();
         MonitorsHelper.UpdateMoonMonitors(false);
         MonitorsHelper.CopyProfitQuotaAndDeadlineTexts();
         Assert.Equal("날씨:\n비", monitors[0][0].text);
         Assert.Equal("   .--.\n .(    ).\n(___.__)_)\n   비", monitors[1][0].text);
         Assert.EndsWith(":\n41 익스페리멘테이션 (Experimentation)", monitors[2][0].text);
+        Assert.Matches(@"\A함선 스크랩:\n\$\d+\n\(\d+개\)\z", monitors[3][0].text);
         Assert.Equal(new[] { "수익 할당량:\n$130 / $300", "마감:\n3일" }, Texts(new[] { round.profitQuotaMonitorText, round.deadlineMonitorText }));
 
         PerformanceReport.CreateReport();

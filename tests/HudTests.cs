@@ -93,14 +93,14 @@ public class HudTests
         var hud = new GameObject("HUD").AddComponent<HUDManager>();
         var round = new GameObject("Round").AddComponent<StartOfRound>();
         var time = new GameObject("Time").AddComponent<TimeOfDay>();
-        round.currentLevel = new SelectableLevel { PlanetName = "41 Experimentation", currentWeather = LevelWeatherType.Rainy };
-        hud.weatherStatusText = Text();
+        round.connectedPlayersAmount = 1;
+        (hud.holdButtonToEndGameEarlyText, hud.holdButtonToEndGameEarlyVotesText) = (Text(), Text());
         var scanTotal = new GameObject("ScanTotal");
         TextMeshProUGUI totalLabel = Text(scanTotal, "TOTAL:");
         hud.totalValueText = Text(scanTotal);
         hud.totalScrapScanned = 88;
         Host.Frame();
-        Assert.Equal("날씨: 비", hud.weatherStatusText.text);
+        Assert.Equal(("조기 이륙 투표: [RMB] 길게 누르기", "(투표 0/1)"), (hud.holdButtonToEndGameEarlyText.text, hud.holdButtonToEndGameEarlyVotesText.text));
         Assert.Equal("합계: $88", totalLabel.text + " " + hud.totalValueText.text);
 
         hud.profitQuotaDaysLeftText = Text();
@@ -125,10 +125,10 @@ public class HudTests
         hud.endgameStatsAnimator = new GameObject("Report").AddComponent<Animator>();
         TextMeshProUGUI collected = Text(hud.endgameStatsAnimator.gameObject, "Collected:");
         hud.statsUIElements.playerNotesText = new[] { Text(hud.endgameStatsAnimator.gameObject) };
-        var stats = new EndOfGameStats { allPlayerStats = new[] { new PlayerStats { playerNotes = { "Most profitable." } } } };
+        var stats = new EndOfGameStats { allPlayerStats = new[] { new PlayerStats { playerNotes = { "Most profitable" } } } };
         hud.FillEndGameStats(stats);
         Assert.Equal("회수량:", collected.text);
-        Assert.Equal("특이 사항:\n* 최고 수익 직원.\n", hud.statsUIElements.playerNotesText[0].text);
+        Assert.Equal("특이 사항:\n* 최고 수익 직원\n", hud.statsUIElements.playerNotesText[0].text);
 
         hud.buildModeControlTip = Text();
         new GameObject("Build").AddComponent<ShipBuildModeManager>().CreateGhostObjectAndHighlight();

@@ -67,13 +67,16 @@ public class MenuTests
         menu.DisplayMenuNotification("The server host is playing on version 73 while you are on version 72.", "[ Back ]");
         Assert.Equal(new[] { "> 방 만들기", "Host", "참가", "Host", "인원: 2/4", "v72", "방장은 버전 73을 사용 중입니다. 내 버전은 72입니다.", "[ 뒤로 ]" }, Texts(canvas));
         Assert.Equal(new[] { "전체 화면", "창 모드", "정렬: 친구", "정렬: 가까운 순" }, fullscreen.options.Concat(sort.options).Select(option => option.text));
+        menu.logText = Text(canvas, "");
+        menu.StartHosting();
+        Assert.Equal("서버를 시작했습니다. 참가하는 중...", menu.logText.text);
 
         var pause = new GameObject("QuickMenu").AddComponent<QuickMenuManager>();
         pause.menuContainer = Child(pause.gameObject, "MenuContainer");
         Text(pause.menuContainer, "Resume");
         pause.playerListPanel = Child(pause.menuContainer, "PlayerList");
         Text(pause.playerListPanel, "CREW:");
-        Text(pause.playerListPanel, "Host");
+        pause.playerListSlots = new[] { Text(pause.playerListPanel, "Host") };
         pause.settingsPanel = Child(pause.gameObject, "Settings");
         var option = Child(pause.settingsPanel, "FullscreenOption").AddComponent<SettingsOption>();
         option.textElement = Text(option.gameObject, "");
@@ -86,6 +89,9 @@ public class MenuTests
         remap.LoadKeybindsUI();
         Assert.Equal(new[] { "계속하기", "크루:", "Host", "창 모드", "이동", "점프" },
             Texts(pause.gameObject).Except(Texts(pause.settingsPanel).Skip(1)));
+        pause.ConfirmKickPlayerText = Text(pause.gameObject, "");
+        pause.KickUserFromServer(0);
+        Assert.Equal("추방: Host?", pause.ConfirmKickPlayerText.text);
 
         var save = new GameObject("ChallengeFile").AddComponent<SaveFileUISlot>();
         save.fileNum = -1;
@@ -124,8 +130,9 @@ public class MenuTests
         var hud = new GameObject("HUD").AddComponent<HUDManager>();
         hud.HUDAnimator = hud.gameObject.AddComponent<Animator>();
         hud.chatText = Text(hud.gameObject, "Welcome!");
-        foreach (var field in new[] { "tipsPanelHeader", "tipsPanelBody", "globalNotificationText", "statusEffectText", "playerLevelText", "penaltyAddition" })
+        foreach (var field in new[] { "tipsPanelHeader", "tipsPanelBody", "globalNotificationText", "statusEffectText", "playerLevelText", "playerLevelXPCounter", "penaltyAddition", "penaltyTotal", "EndOfRunStatsText" })
             typeof(HUDManager).GetField(field).SetValue(hud, Text(hud.gameObject, ""));
+        hud.terminalScript = new GameObject("Terminal").AddComponent<Terminal>();
         hud.playerLevels = new[] { new PlayerLevel { levelName = "Intern" }, new PlayerLevel { levelName = "Part-timer", XPMin = 20 } };
         hud.localPlayerXP = 15;
         Text(hud.gameObject, "New creature data sent to terminal!");
@@ -135,8 +142,10 @@ public class MenuTests
         hud.DisplayStatusEffect("HIGH FEVER DETECTED!\nREACHING 104°F");
         hud.SetPlayerLevel(false, false, false);
         hud.ApplyPenalty(2, 1);
+        new GameObject("Round").AddComponent<StartOfRound>().FirePlayersAfterDeadlineClientRpc(new[] { 3, 420, 1, 2000 });
         Assert.Equal(new[] { "Welcome!", "환영합니다!", "우클릭으로 함선 안의 물체를 스캔해 정보를 확인하세요.", "기록 발견: '올가미 벼룩'",
-            "고열 감지!\n체온 104°F에 도달", "시간제 직원", "사망자 2명: -28%\n(회수한 시신 1구로 상쇄)", "새 생물 정보가 터미널로 전송되었습니다!" }, Texts(hud.gameObject));
+            "고열 감지!\n체온 104°F에 도달", "시간제 직원", "경험치 25", "사망자 2명: -28%\n(시신 1구 회수)", "청구액: $16",
+            "근무 일수: 3\n수집한 폐품 가치: 420\n사망: 1\n걸음 수: 2000", "새 생물 정보가 터미널로 전송되었습니다!" }, Texts(hud.gameObject));
     }
 
     [Theory]

@@ -11,9 +11,9 @@ public partial class HUDManager : NetworkBehaviour
 {
     public static HUDManager Instance;
     public TextMeshProUGUI moneyRewardsTotalText, buildModeControlTip, planetInfoHeaderText, planetInfoSummaryText, planetRiskLevelText;
-    public TextMeshProUGUI clockNumber, chatText, playerLevelText, totalValueText, weatherStatusText, moneyRewardsListText, weightCounter;
+    public TextMeshProUGUI clockNumber, chatText, playerLevelText, totalValueText, moneyRewardsListText, weightCounter;
     public TextMeshProUGUI profitQuotaDaysLeftText, profitQuotaDaysLeftText2, newProfitQuotaText, reachedProfitQuotaBonusText;
-    public TextMeshProUGUI holdButtonToEndGameEarlyVotesText, spectatorTipText, spectatingPlayerText;
+    public TextMeshProUGUI holdButtonToEndGameEarlyText, holdButtonToEndGameEarlyVotesText, spectatorTipText, spectatingPlayerText;
     public TextMeshProUGUI[] controlTipLines = new TextMeshProUGUI[0];
     public Animator moneyRewardsAnimator, endgameStatsAnimator, planetIntroAnimator, reachedProfitQuotaAnimator, playersFiredAnimator;
     public Animator HUDAnimator, LoadingScreen, gameOverAnimator, playerLevelBoxAnimator, meteorShowerGraphicAnimator, radiationGraphicAnimator;
@@ -31,9 +31,19 @@ public partial class HUDManager : NetworkBehaviour
     void Update()
     {
         StartOfRound round = StartOfRound.Instance;
-        SelectableLevel level = round == null ? null : round.currentLevel;
-        string weather = level == null || level.currentWeather == LevelWeatherType.None ? "" : "WEATHER: " + level.currentWeather;
-        if (weatherStatusText != null) weatherStatusText.text = weather;
+        TimeOfDay time = TimeOfDay.Instance;
+        string votes = "";
+        if (holdButtonToEndGameEarlyText != null)
+        {
+            if (time.shipLeavingAlertCalled) holdButtonToEndGameEarlyText.text = "Ship leaving in one hour";
+            else
+            {
+                holdButtonToEndGameEarlyText.text = time.votedShipToLeaveEarlyThisRound ? "Voted for ship to leave early"
+                    : round.localPlayerUsingController ? "Tell autopilot ship to leave early : [R-trigger] (Hold)" : "Tell autopilot ship to leave early : [RMB] (Hold)";
+                votes = string.Format("({0}/{1} Votes)", time.votesForShipToLeaveEarly, round.connectedPlayersAmount + 1 - round.livingPlayers);
+            }
+            holdButtonToEndGameEarlyVotesText.text = votes;
+        }
         if (totalValueText != null && totalScrapScanned > 0) totalValueText.text = string.Format("${0}", totalScrapScanned);
     }
     public bool hudHidden;
@@ -151,6 +161,7 @@ public partial class StartOfRound : NetworkBehaviour
     public TextMeshProUGUI screenLevelDescription, profitQuotaMonitorText, deadlineMonitorText;
     public AllItemsList allItemsList = new AllItemsList();
     public int connectedPlayersAmount, livingPlayers = 1;
+    public bool localPlayerUsingController;
 
     void Awake() => Instance = this;
     void Start() { }
@@ -172,7 +183,8 @@ public partial class StartOfRound : NetworkBehaviour
 public class TimeOfDay : NetworkBehaviour
 {
     public static TimeOfDay Instance;
-    public int profitQuota = 130, quotaFulfilled, daysUntilDeadline = 3;
+    public int profitQuota = 130, quotaFulfilled, daysUntilDeadline = 3, votesForShipToLeaveEarly;
+    public bool shipLeavingAlertCalled, votedShipToLeaveEarlyThisRound;
     public float numberOfHours = 18f;
     public DialogueSegment[] shipLeavingEarlyDialogue = { new DialogueSegment() }, shipFullCapacityAtMidnightMessage = { new DialogueSegment() };
 

@@ -7,8 +7,9 @@ using UnityEngine;
 
 public partial class HUDManager
 {
-    public TextMeshProUGUI tipsPanelHeader, tipsPanelBody, globalNotificationText, statusEffectText, loadingText;
-    public TextMeshProUGUI penaltyAddition, challengeResultsText, EndOfRunStatsText;
+    public TextMeshProUGUI tipsPanelHeader, tipsPanelBody, globalNotificationText, statusEffectText, loadingText, deviceChangeText;
+    public TextMeshProUGUI penaltyAddition, penaltyTotal, challengeCollectedText, challengeRankText, EndOfRunStatsText, playerLevelXPCounter;
+    public Terminal terminalScript;
     public PlayerLevel[] playerLevels = new PlayerLevel[0];
     public int localPlayerXP, localPlayerLevel;
 
@@ -21,15 +22,19 @@ public partial class HUDManager
     public void DisplayGlobalNotification(string displayText) => globalNotificationText.text = displayText;
     public void DisplayStatusEffect(string statusEffect) => statusEffectText.text = statusEffect;
 
-    public void OnDeviceChange() => DisplayTip("Controller disconnected", "Using mouse and keyboard.");
+    public void OnDeviceChange(bool connected) => deviceChangeText.text = connected ? "Controller connected" : "Controller disconnected";
 
-    public void FillChallengeResultsStats(int scrapCollected) =>
-        challengeResultsText.text = string.Format("Scrap collected: ${0}", scrapCollected);
+    public void FillChallengeResultsStats(int scrapCollected)
+    {
+        challengeCollectedText.text = string.Format("${0} Collected", scrapCollected);
+        challengeRankText.text = "---";
+    }
 
     public void ApplyPenalty(int playersDead, int bodiesInsured)
     {
         int percent = 20 * (playersDead - bodiesInsured) + 8 * bodiesInsured;
-        penaltyAddition.text = string.Format("{0} casualties: -{1}%\n({2} offset by bodies recovered)", playersDead, percent, bodiesInsured);
+        penaltyAddition.text = string.Format("{0} casualties: -{1}%\n({2} bodies recovered)", playersDead, percent, bodiesInsured);
+        penaltyTotal.text = string.Format("DUE: ${0}", terminalScript.groupCredits * percent / 100);
     }
 
     public void SetPlayerLevel(bool isDead, bool mostProfitable, bool allPlayersDead)
@@ -45,26 +50,30 @@ public partial class HUDManager
         yield return new WaitForSeconds(0.5f);
         for (int i = 0; i < playerLevels.Length; i++)
             if (localPlayerXP >= playerLevels[i].XPMin) localPlayerLevel = i;
+        playerLevelXPCounter.text = string.Format("{0} EXP", localPlayerXP);
         playerLevelText.text = playerLevels[localPlayerLevel].levelName;
     }
 }
 
 public partial class StartOfRound
 {
-    public int randomMapSeed;
-
-    void SceneManager_OnLoad(ulong clientId, string sceneName) =>
-        HUDManager.Instance.loadingText.text = string.Format("Random seed: {0}", randomMapSeed);
+    void SceneManager_OnLoad(ulong clientId, string sceneName) => HUDManager.Instance.loadingText.text = "LOADING WORLD...";
     void SceneManager_OnLoadComplete1(ulong clientId, string sceneName) => HUDManager.Instance.loadingText.text = "Waiting for crew...";
 
-    public void FirePlayersAfterDeadlineClientRpc(int[] endGameStats) => HUDManager.Instance.EndOfRunStatsText.text = string.Format(
-        "Days on the job: {0}\nScrap value collected: {1}\nDeaths: {2}\nSteps taken: {3}", endGameStats[0], endGameStats[1], endGameStats[2], endGameStats[3]);
+    public void FirePlayersAfterDeadlineClientRpc(int[] endGameStats)
+    {
+        TextMeshProUGUI stats = HUDManager.Instance.EndOfRunStatsText;
+        stats.text = string.Format("Days on the job: {0}\n", endGameStats[0]);
+        stats.text += string.Format("Scrap value collected: {0}\n", endGameStats[1]);
+        stats.text += string.Format("Deaths: {0}\n", endGameStats[2]);
+        stats.text += string.Format("Steps taken: {0}", endGameStats[3]);
+    }
 
-    public void SetShipReadyToLand() => HUDManager.Instance.DisplayGlobalNotification("The ship is ready to land.");
+    public void SetShipReadyToLand() => HUDManager.Instance.loadingText.text = "";
 
     IEnumerator waitingForOtherPlayersToRevive()
     {
         yield return new WaitForSeconds(2f);
-        HUDManager.Instance.loadingText.text = "Waiting for other players...";
+        HUDManager.Instance.loadingText.text = "Waiting for crew...";
     }
 }

@@ -28,16 +28,21 @@ public class SaveFileUISlot : MonoBehaviour
 public class PreInitSceneScript : MonoBehaviour
 {
     public TextMeshProUGUI headerText;
+    public int currentLaunchSettingPanel, launchSettingPanels = 2;
     void Start() => headerText.text = "SETTINGS";
-    public void PressContinueButton() => headerText.text = "Adjust your settings";
+    public void PressContinueButton()
+    {
+        if (++currentLaunchSettingPanel == launchSettingPanels - 1) headerText.text = "LAUNCH MODE";
+    }
     public void SkipToFinalSetting() => headerText.text = "LAUNCH MODE";
 }
 
 public class MenuManager : MonoBehaviour
 {
-    public TextMeshProUGUI versionNumberText, menuNotificationText, menuNotificationButtonText, loadingText, tipTextHostSetting, privatePublicDescription, leaderboardText;
-    public TMP_InputField lobbyNameInputField;
-    public int gameVersionNum = 72;
+    public TextMeshProUGUI versionNumberText, menuNotificationText, menuNotificationButtonText, logText, privatePublicDescription, leaderboardHeaderText, leaderboardLoadingText;
+    public int gameVersionNum = 72, weekNumber, leaderboardEntries = -1;
+    // disableSteam: LAN mode; startFails: the network manager could not start.
+    public bool disableSteam, startFails;
 
     void Start() => versionNumberText.text = "v" + gameVersionNum;
 
@@ -47,30 +52,38 @@ public class MenuManager : MonoBehaviour
         menuNotificationButtonText.text = buttonText;
     }
 
-    public void StartAClient() => loadingText.text = "Connecting to host...";
+    public void StartAClient()
+    {
+        if (disableSteam) logText.text = startFails ? "Connection failed. Try again?" : "Connecting to server...";
+        else logText.text = startFails ? "Connection failed." : "Connecting to host...";
+    }
 
     public void StartHosting()
     {
-        if (lobbyNameInputField.text.Length == 0) tipTextHostSetting.text = "Enter a lobby name!";
+        if (startFails) logText.text = disableSteam ? "Failed to start server; 30" : "Failed to start server; 20";
         else StartCoroutine(delayedStartScene());
     }
 
     public void HostSetLobbyPublic(bool setPublic = false) => privatePublicDescription.text = setPublic
         ? "PUBLIC means your game will be visible on the server list for all to see."
-        : "FRIENDS-ONLY means only friends or invited people can join.";
+        : "PRIVATE means you must send invites through Steam for players to join.";
 
-    public void DisplayLeaderboardSlots() => leaderboardText.text = "No entries to display!";
+    public void DisplayLeaderboardSlots(bool completed, int entryCount) => leaderboardLoadingText.text =
+        !completed ? "Loading ranking..." : entryCount == 0 ? "No entries to display!" : "";
 
+    // leaderboardEntries -1: the week's leaderboard was not found.
     IEnumerator GetLeaderboardForChallenge()
     {
-        leaderboardText.text = "Loading ranking...";
+        leaderboardHeaderText.text = "Challenge Moon " + weekNumber + " Results";
+        DisplayLeaderboardSlots(false, 0);
         yield return new WaitForSeconds(1f);
-        DisplayLeaderboardSlots();
+        if (leaderboardEntries < 0) leaderboardLoadingText.text = "No entries to display!";
+        else DisplayLeaderboardSlots(true, leaderboardEntries);
     }
 
     IEnumerator delayedStartScene()
     {
-        loadingText.text = "Loading...";
+        logText.text = "Started server, joining...";
         yield return new WaitForSeconds(0.2f);
     }
 }
@@ -79,10 +92,10 @@ public class QuickMenuManager : MonoBehaviour
 {
     public GameObject menuContainer, settingsPanel, KeybindsPanel, playerListPanel;
     public TextMeshProUGUI[] playerListSlots = new TextMeshProUGUI[0];
-    public TextMeshProUGUI kickUserText;
+    public TextMeshProUGUI ConfirmKickPlayerText;
     void Start() => menuContainer.SetActive(false);
     public void KickUserFromServer(int playerObjId) =>
-        kickUserText.text = string.Format("Kick {0} from the game?", playerListSlots[playerObjId].text);
+        ConfirmKickPlayerText.text = "Kick out " + playerListSlots[playerObjId].text + "?";
 }
 
 public class LobbySlot : MonoBehaviour
@@ -100,7 +113,7 @@ public class SteamLobbyManager : MonoBehaviour
 
     IEnumerator LoadServerList()
     {
-        serverListBlankText.text = "Refreshing...";
+        serverListBlankText.text = "Loading server list...";
         yield return new WaitForSeconds(1f);
         serverListBlankText.text = lobbyCount == 0 ? "No available servers to join." : "";
     }
@@ -108,10 +121,10 @@ public class SteamLobbyManager : MonoBehaviour
 
 public class IngamePlayerSettings : MonoBehaviour
 {
-    public TextMeshProUGUI currentMicrophoneText, micPushToTalkText, changesNotAppliedText;
+    public TextMeshProUGUI currentMicrophoneText, micPushToTalkText, settingsBackButton;
     public string[] microphoneDevices = new string[0];
     public int currentMic;
-    public bool pushToTalk;
+    public bool pushToTalk, isInMainMenu;
 
     public void SetSettingsOptionsText(SettingsOptionType optionType, string setToText)
     {
@@ -120,7 +133,7 @@ public class IngamePlayerSettings : MonoBehaviour
     }
 
     public void RefreshAndDisplayCurrentMicrophone(bool saveResult = true) => currentMicrophoneText.text =
-        microphoneDevices.Length == 0 ? "No device found \n (click to refresh)" : microphoneDevices[currentMic];
+        microphoneDevices.Length == 0 ? "No device found \n (click to refresh)" : "Current input device: \n " + microphoneDevices[currentMic];
 
     public void SwitchMicrophoneSetting()
     {
@@ -136,7 +149,9 @@ public class IngamePlayerSettings : MonoBehaviour
 
     public void UpdateMicPushToTalkButton() => micPushToTalkText.text = pushToTalk ? "MODE: Push to talk" : "MODE: Voice activation";
 
-    public void SetChangesNotAppliedTextVisible(bool visible = true) => changesNotAppliedText.text = visible ? "You have unsaved changes!" : "";
+    public void SetChangesNotAppliedTextVisible(bool visible = true) => settingsBackButton.text = isInMainMenu
+        ? (visible ? "DISCARD" : "BACK")
+        : (visible ? "Discard changes" : "Back");
 }
 
 public class SettingsOption : MonoBehaviour
@@ -144,7 +159,7 @@ public class SettingsOption : MonoBehaviour
     public SettingsOptionType optionType;
     public TextMeshProUGUI textElement;
     bool enabledImage;
-    public void ToggleEnabledImage(int optionType) => textElement.text = (enabledImage = !enabledImage) ? "Enabled" : "Disabled";
+    public void ToggleEnabledImage(int optionType) => textElement.text = (enabledImage = !enabledImage) ? "ENABLED" : "DISABLED";
 }
 
 public class RemappableKey

@@ -41,7 +41,7 @@ namespace GeneralImprovements.Utilities
             GrabbableObject[] scrap = Object.FindObjectsOfType<GrabbableObject>().Where(item => item.itemProperties != null && item.itemProperties.isScrap).ToArray();
             int total = scrap.Sum(item => item.scrapValue);
             string value = string.Format("${0}\n({1} ITEMS)", total, scrap.Length);
-            UpdateGenericTextList(_shipScrapMonitorTexts, "SHIP SCRAP:\n" + value);
+            UpdateGenericTextList(_shipScrapMonitorTexts, string.Join("\n", "SHIP SCRAP:", value));
         }
 
         public static void UpdateMoonMonitors(bool landed)
