@@ -430,6 +430,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 	private static void FormatSaveFileSlot(SaveFileUISlot __instance)
 	{
 		ScrapDisplayPlugin.TranslateMenuTree(__instance.gameObject, null);
+		__instance.fileStatsText.text = Regex.Replace(__instance.fileStatsText.text, "(?m)^Days: (\\d+)$", "진행 일수: $1");
 	}
 
 	private void PatchModHudMethods(Harmony harmony, string transpiler, string typeName, params string[] methods)

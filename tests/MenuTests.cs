@@ -99,6 +99,10 @@ public class MenuTests
         save.fileStatsText = Text(save.gameObject, "");
         save.gameObject.SendMessage("OnEnable");
         Assert.Equal("수집액: $1,234", save.fileStatsText.text);
+        save.fileNum = 1;
+        save.daysSpent = 4;
+        save.gameObject.SendMessage("OnEnable");
+        Assert.Equal("$30\n진행 일수: 4", save.fileStatsText.text);
     }
 
     [Theory]
