@@ -16,7 +16,7 @@ public class TerminalTests
     }
 
     // Types the lines ('|' between them) into a new terminal as the player does and submits each.
-    static string Run(string lines)
+    internal static string Run(string lines)
     {
         Terminal terminal = Open();
         foreach (string line in lines.Split('|'))

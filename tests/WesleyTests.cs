@@ -65,12 +65,7 @@ public class WesleyTests
         hud.tipsPanelBody = (TextMeshProUGUI)Label("TipBody", "");
         CustomStoryLogs.CustomStoryLogs.ReceiveUnlockMsgFromServer("Factory memo");
         Assert.Equal("사용자 지정 기록", hud.tipsPanelHeader.text);
-        var terminal = Make<Terminal>("Terminal");
-        terminal.BeginUsingTerminal();
-        terminal.screenText.text += "sigurd";
-        terminal.textAdded = "sigurd".Length;
-        terminal.OnSubmit();
-        Assert.EndsWith("\n첫 번째 기록 - 7월 4일\n\n사용자 지정 기록\n\nFactory memo\n\n", terminal.screenText.text);
+        Assert.EndsWith("\n첫 번째 기록 - 7월 4일\n\n사용자 지정 기록\n\nFactory memo\n\n", TerminalTests.Run("sigurd"));
 
         var tool = Make<PlacementTool>("PlacementTool");
         tool.Start();
