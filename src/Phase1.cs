@@ -140,7 +140,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
                 method.Name == "StartLevelSignals" && method.IsStatic && call == null)
             {
                 call = instruction;
-                yield return instruction;
+                yield return new CodeInstruction(OpCodes.Nop).MoveLabelsFrom(instruction);
                 continue;
             }
             if (call != null && instruction.opcode == OpCodes.Ldarg_0)

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using CustomStoryLogs;
+using HarmonyLib;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -52,6 +53,8 @@ public class WesleyTests
         tape.routeBodyText = Label("Body", "");
         tape.TapeEnded();
         Assert.Equal("항로 발견! 목적지: Gratar", tape.routeHeaderText.text + " " + tape.routeBodyText.text);
+        Assert.Single(PatchProcessor.GetCurrentInstructions(typeof(LevelCassetteLoader).GetMethod("TapeEnded")),
+            instruction => instruction.Calls(typeof(LevelCassetteLoader).GetMethod("StartLevelSignals")));
 
         var counter = Make<DayCounterEvent>("DayCounter");
         counter.creatureNames = new[] { "ForestGiant" };
