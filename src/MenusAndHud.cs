@@ -12,59 +12,57 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Video;
 
-#nullable disable
 public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 {
 	private void PatchVanillaMenus(Harmony harmony)
 	{
-		foreach (string text in new string[] { "OnEnable", "SetChallengeFileSettings" })
+		foreach (string methodName in new string[] { "OnEnable", "SetChallengeFileSettings" })
 		{
-			MethodInfo method = AccessTools.Method(typeof(SaveFileUISlot), text, null, null);
-			int num = 0;
-			HarmonyMethod harmonyMethod = new HarmonyMethod(typeof(ScrapDisplayPlugin), "FormatSaveFileSlot", null);
-			harmonyMethod.priority = num;
-			harmony.Patch(method, null, harmonyMethod, null, null);
+			MethodInfo method = AccessTools.Method(typeof(SaveFileUISlot), methodName);
+			HarmonyMethod harmonyMethod = new HarmonyMethod(typeof(ScrapDisplayPlugin), "FormatSaveFileSlot");
+			harmonyMethod.priority = Priority.Last;
+			harmony.Patch(method, postfix: harmonyMethod);
 		}
-		harmony.Patch(AccessTools.Method(typeof(PreInitSceneScript), "Start", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLaunchMenu", null)
+		harmony.Patch(AccessTools.Method(typeof(PreInitSceneScript), "Start"), postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLaunchMenu")
 		{
-			priority = 0
-		}, null, null);
-		harmony.Patch(AccessTools.Method(typeof(MenuManager), "Start", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMainMenu", null)
+			priority = Priority.Last
+		});
+		harmony.Patch(AccessTools.Method(typeof(MenuManager), "Start"), postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMainMenu")
 		{
-			priority = 0
-		}, null, null);
-		harmony.Patch(AccessTools.Method(typeof(QuickMenuManager), "Start", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslatePauseMenu", null)
+			priority = Priority.Last
+		});
+		harmony.Patch(AccessTools.Method(typeof(QuickMenuManager), "Start"), postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslatePauseMenu")
 		{
-			priority = 0
-		}, null, null);
-		harmony.Patch(AccessTools.Method(typeof(MenuManager), "DisplayMenuNotification", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMenuNotification", null), null, null);
-		harmony.Patch(AccessTools.Method(typeof(LobbySlot), "Awake", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLobbySlot", null)
+			priority = Priority.Last
+		});
+		harmony.Patch(AccessTools.Method(typeof(MenuManager), "DisplayMenuNotification"), prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMenuNotification"));
+		harmony.Patch(AccessTools.Method(typeof(LobbySlot), "Awake"), postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLobbySlot")
 		{
-			priority = 0
-		}, null, null);
-		harmony.Patch(AccessTools.Method(typeof(LobbySlot), "OnLobbyDataRefresh", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLobbyPlayerCount", null)
+			priority = Priority.Last
+		});
+		harmony.Patch(AccessTools.Method(typeof(LobbySlot), "OnLobbyDataRefresh"), postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateLobbyPlayerCount")
 		{
-			priority = 0
-		}, null, null);
-		harmony.Patch(AccessTools.Method(typeof(IngamePlayerSettings), "SetSettingsOptionsText", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMenuSettingValue", null), null, null);
-		foreach (string text2 in new string[] { "PressContinueButton", "SkipToFinalSetting" })
+			priority = Priority.Last
+		});
+		harmony.Patch(AccessTools.Method(typeof(IngamePlayerSettings), "SetSettingsOptionsText"), prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateMenuSettingValue"));
+		foreach (string methodName in new string[] { "PressContinueButton", "SkipToFinalSetting" })
 		{
-			Patch(harmony, AccessTools.Method(typeof(PreInitSceneScript), text2, null, null), "VanillaMenuLiteralTranspiler");
+			Patch(harmony, AccessTools.Method(typeof(PreInitSceneScript), methodName), "VanillaMenuLiteralTranspiler");
 		}
-		foreach (string text3 in new string[] { "StartAClient", "StartHosting", "HostSetLobbyPublic", "DisplayLeaderboardSlots" })
+		foreach (string methodName in new string[] { "StartAClient", "StartHosting", "HostSetLobbyPublic", "DisplayLeaderboardSlots" })
 		{
-			Patch(harmony, AccessTools.Method(typeof(MenuManager), text3, null, null), "VanillaMenuLiteralTranspiler");
+			Patch(harmony, AccessTools.Method(typeof(MenuManager), methodName), "VanillaMenuLiteralTranspiler");
 		}
-		foreach (string text4 in new string[] { "RefreshAndDisplayCurrentMicrophone", "SwitchMicrophoneSetting", "SetMicPushToTalk", "UpdateMicPushToTalkButton", "SetChangesNotAppliedTextVisible" })
+		foreach (string methodName in new string[] { "RefreshAndDisplayCurrentMicrophone", "SwitchMicrophoneSetting", "SetMicPushToTalk", "UpdateMicPushToTalkButton", "SetChangesNotAppliedTextVisible" })
 		{
-			Patch(harmony, AccessTools.Method(typeof(IngamePlayerSettings), text4, null, null), "VanillaMenuLiteralTranspiler");
+			Patch(harmony, AccessTools.Method(typeof(IngamePlayerSettings), methodName), "VanillaMenuLiteralTranspiler");
 		}
-		Patch(harmony, AccessTools.Method(typeof(SettingsOption), "ToggleEnabledImage", null, null), "VanillaMenuLiteralTranspiler");
-		Patch(harmony, AccessTools.Method(typeof(QuickMenuManager), "KickUserFromServer", null, null), "VanillaMenuLiteralTranspiler");
-		Patch(harmony, AccessTools.Method(typeof(KepRemapPanel), "LoadKeybindsUI", null, null), "MenuKeybindTranspiler");
-		this.PatchStateMachine(harmony, typeof(SteamLobbyManager), "LoadServerList", "VanillaMenuLiteralTranspiler");
-		this.PatchStateMachine(harmony, typeof(MenuManager), "GetLeaderboardForChallenge", "VanillaMenuLiteralTranspiler");
-		this.PatchStateMachine(harmony, typeof(MenuManager), "delayedStartScene", "VanillaMenuLiteralTranspiler");
+		Patch(harmony, AccessTools.Method(typeof(SettingsOption), "ToggleEnabledImage"), "VanillaMenuLiteralTranspiler");
+		Patch(harmony, AccessTools.Method(typeof(QuickMenuManager), "KickUserFromServer"), "VanillaMenuLiteralTranspiler");
+		Patch(harmony, AccessTools.Method(typeof(KepRemapPanel), "LoadKeybindsUI"), "MenuKeybindTranspiler");
+		PatchStateMachine(harmony, typeof(SteamLobbyManager), "LoadServerList", "VanillaMenuLiteralTranspiler");
+		PatchStateMachine(harmony, typeof(MenuManager), "GetLeaderboardForChallenge", "VanillaMenuLiteralTranspiler");
+		PatchStateMachine(harmony, typeof(MenuManager), "delayedStartScene", "VanillaMenuLiteralTranspiler");
 	}
 
 	private void PatchStateMachine(Harmony harmony, Type type, string method, string transpiler)
@@ -73,7 +71,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			if (nestedType.Name.StartsWith("<" + method + ">", StringComparison.Ordinal))
 			{
-				this.Patch(harmony, AccessTools.Method(nestedType, "MoveNext", null, null), transpiler);
+				Patch(harmony, AccessTools.Method(nestedType, "MoveNext"), transpiler);
 			}
 		}
 	}
@@ -84,39 +82,39 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			return text;
 		}
-		string text2;
-		if (ScrapDisplayPlugin.VanillaMenuLabels.TryGetValue(text, out text2))
+		string translated;
+		if (VanillaMenuLabels.TryGetValue(text, out translated))
 		{
-			return text2;
+			return translated;
 		}
-		string text3 = text.Replace("\\n", "\n").Replace("\r\n", "\n").Trim();
-		if (ScrapDisplayPlugin.VanillaMenuLabels.TryGetValue(text3, out text2))
+		string normalized = text.Replace("\\n", "\n").Replace("\r\n", "\n").Trim();
+		if (VanillaMenuLabels.TryGetValue(normalized, out translated))
 		{
-			int num = text.Length - text.TrimStart(Array.Empty<char>()).Length;
-			int num2 = text.Length - text.TrimEnd(Array.Empty<char>()).Length;
-			return text.Substring(0, num) + text2 + text.Substring(text.Length - num2);
+			int leading = text.Length - text.TrimStart().Length;
+			int trailing = text.Length - text.TrimEnd().Length;
+			return text.Substring(0, leading) + translated + text.Substring(text.Length - trailing);
 		}
-		Match match = ScrapDisplayPlugin.MenuDecoratedLabel.Match(text3);
-		if (match.Success && ScrapDisplayPlugin.VanillaMenuLabels.TryGetValue(match.Groups["label"].Value.Trim(), out text2))
+		Match match = MenuDecoratedLabel.Match(normalized);
+		if (match.Success && VanillaMenuLabels.TryGetValue(match.Groups["label"].Value.Trim(), out translated))
 		{
-			return match.Groups["lead"].Value + text2 + match.Groups["tail"].Value;
+			return match.Groups["lead"].Value + translated + match.Groups["tail"].Value;
 		}
-		match = ScrapDisplayPlugin.MenuVersionMismatch.Match(text3);
+		match = MenuVersionMismatch.Match(normalized);
 		if (match.Success)
 		{
 			return "방장은 버전 " + match.Groups[1].Value + "을 사용 중입니다. 내 버전은 " + match.Groups[2].Value + "입니다.";
 		}
-		match = ScrapDisplayPlugin.MenuPlayerCount.Match(text3);
+		match = MenuPlayerCount.Match(normalized);
 		if (match.Success)
 		{
 			return "인원: " + match.Groups[1].Value;
 		}
-		match = ScrapDisplayPlugin.MenuCollectedScore.Match(text3);
+		match = MenuCollectedScore.Match(normalized);
 		if (match.Success)
 		{
 			return "수집액: " + match.Groups[1].Value;
 		}
-		match = ScrapDisplayPlugin.MenuDeleteFile.Match(text3);
+		match = MenuDeleteFile.Match(normalized);
 		if (match.Success)
 		{
 			return "저장 파일 " + match.Groups[1].Value + "을 삭제하시겠습니까?";
@@ -126,52 +124,52 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 
 	private static void TranslateMenuNotification(ref string __0, ref string __1)
 	{
-		__0 = ScrapDisplayPlugin.TranslateVanillaMenuText(__0);
-		__1 = ScrapDisplayPlugin.TranslateVanillaMenuText(__1);
+		__0 = TranslateVanillaMenuText(__0);
+		__1 = TranslateVanillaMenuText(__1);
 	}
 
 	private static void TranslateMenuSettingValue(ref string __1)
 	{
-		__1 = ScrapDisplayPlugin.TranslateVanillaMenuText(__1);
+		__1 = TranslateVanillaMenuText(__1);
 	}
 
 	private static void TranslateLaunchMenu(PreInitSceneScript __instance)
 	{
-		ScrapDisplayPlugin.TranslateMenuScene(__instance);
+		TranslateMenuScene(__instance);
 	}
 
 	private static void TranslateMainMenu(MenuManager __instance)
 	{
-		ScrapDisplayPlugin.TranslateMenuScene(__instance);
+		TranslateMenuScene(__instance);
 	}
 
 	private static void TranslateMenuScene(MonoBehaviour controller)
 	{
 		foreach (GameObject gameObject in controller.gameObject.scene.GetRootGameObjects())
 		{
-			ScrapDisplayPlugin.TranslateMenuTree(gameObject, null);
+			TranslateMenuTree(gameObject, null);
 		}
 	}
 
 	private static void TranslatePauseMenu(QuickMenuManager __instance)
 	{
-		GameObject[] array = new GameObject[] { __instance.menuContainer, __instance.settingsPanel, __instance.KeybindsPanel };
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] panels = new GameObject[] { __instance.menuContainer, __instance.settingsPanel, __instance.KeybindsPanel };
+		for (int i = 0; i < panels.Length; i++)
 		{
-			ScrapDisplayPlugin.TranslateMenuTree(array[i], __instance.playerListPanel);
+			TranslateMenuTree(panels[i], __instance.playerListPanel);
 		}
 	}
 
 	private static void TranslateLobbySlot(LobbySlot __instance)
 	{
-		ScrapDisplayPlugin.TranslateMenuTree(__instance.gameObject, null);
+		TranslateMenuTree(__instance.gameObject, null);
 	}
 
 	private static void TranslateLobbyPlayerCount(LobbySlot __instance)
 	{
 		if (__instance.playerCount != null)
 		{
-			__instance.playerCount.text = ScrapDisplayPlugin.TranslateVanillaMenuText(__instance.playerCount.text);
+			__instance.playerCount.text = TranslateVanillaMenuText(__instance.playerCount.text);
 		}
 	}
 
@@ -181,74 +179,74 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			return;
 		}
-		HashSet<TMP_Text> hashSet = new HashSet<TMP_Text>();
-		foreach (TMP_InputField tmp_InputField in root.GetComponentsInChildren<TMP_InputField>(true))
+		HashSet<TMP_Text> inputTexts = new HashSet<TMP_Text>();
+		foreach (TMP_InputField inputField in root.GetComponentsInChildren<TMP_InputField>(true))
 		{
-			hashSet.Add(tmp_InputField.textComponent);
+			inputTexts.Add(inputField.textComponent);
 		}
-		foreach (TMP_Text tmp_Text in root.GetComponentsInChildren<TMP_Text>(true))
+		foreach (TMP_Text label in root.GetComponentsInChildren<TMP_Text>(true))
 		{
-			if (!hashSet.Contains(tmp_Text))
+			if (!inputTexts.Contains(label))
 			{
-				LobbySlot componentInParent = tmp_Text.GetComponentInParent<LobbySlot>();
-				if (!(componentInParent != null) || !(componentInParent.LobbyName == tmp_Text))
+				LobbySlot lobbySlot = label.GetComponentInParent<LobbySlot>();
+				if (lobbySlot == null || lobbySlot.LobbyName != label)
 				{
-					if (!(playerList != null) || !tmp_Text.transform.IsChildOf(playerList.transform) || string.Equals((tmp_Text.text ?? "").Trim(), "CREW:", StringComparison.OrdinalIgnoreCase))
+					if (playerList == null || !label.transform.IsChildOf(playerList.transform) || string.Equals((label.text ?? "").Trim(), "CREW:", StringComparison.OrdinalIgnoreCase))
 					{
-						string text = tmp_Text.text;
-						string text2 = ((tmp_Text.gameObject.name == "CreditsText" && text != null) ? Regex.Replace(text, "(?m)^[^\\r\\n]+", (Match match) => ScrapDisplayPlugin.TranslateVanillaMenuText(((Capture)match).Value)) : ScrapDisplayPlugin.TranslateVanillaMenuText(text));
-						if (text != text2)
+						string text = label.text;
+						string translated = label.gameObject.name == "CreditsText" && text != null ? Regex.Replace(text, "(?m)^[^\\r\\n]+", match => TranslateVanillaMenuText(match.Value)) : TranslateVanillaMenuText(text);
+						if (text != translated)
 						{
-							tmp_Text.text = text2;
+							label.text = translated;
 						}
 					}
 				}
 			}
 		}
-		foreach (TMP_Dropdown tmp_Dropdown in root.GetComponentsInChildren<TMP_Dropdown>(true))
+		foreach (TMP_Dropdown dropdown in root.GetComponentsInChildren<TMP_Dropdown>(true))
 		{
-			if (ScrapDisplayPlugin.VanillaSettingsDropdowns.Contains(tmp_Dropdown.name) || (!(tmp_Dropdown.name != "Dropdown") && tmp_Dropdown.options.Exists((TMP_Dropdown.OptionData option) => option.text == "Sort: Friends" || option.text == "Sort: near")))
+			if (VanillaSettingsDropdowns.Contains(dropdown.name) || (dropdown.name == "Dropdown" && dropdown.options.Exists(option => option.text == "Sort: Friends" || option.text == "Sort: near")))
 			{
-				foreach (TMP_Dropdown.OptionData optionData in tmp_Dropdown.options)
+				foreach (TMP_Dropdown.OptionData option in dropdown.options)
 				{
-					optionData.text = ScrapDisplayPlugin.TranslateVanillaMenuText(optionData.text);
+					option.text = TranslateVanillaMenuText(option.text);
 				}
-				tmp_Dropdown.RefreshShownValue();
+				dropdown.RefreshShownValue();
 			}
 		}
 	}
 
 	private static string TranslateGameplayRankName(string name)
 	{
-		string text;
-		if (name == null || !ScrapDisplayPlugin.GameplayRankNames.TryGetValue(name, out text))
+		string translated;
+		if (name == null || !GameplayRankNames.TryGetValue(name, out translated))
 		{
 			return name;
 		}
-		return text;
+		return translated;
 	}
 
 	private void PatchVanillaGameplay(Harmony harmony)
 	{
-		harmony.Patch(AccessTools.Method(typeof(HUDManager), "Start", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayHud", null)
+		harmony.Patch(AccessTools.Method(typeof(HUDManager), "Start"), postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayHud")
 		{
-			priority = 0
-		}, null, null);
-		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayTip", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayTip", null), null, null);
-		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayGlobalNotification", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayNotice", null), null, null);
-		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayStatusEffect", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayNotice", null), null, null);
-		foreach (string text in new string[] { "OnDeviceChange", "FillChallengeResultsStats", "ApplyPenalty" })
+			priority = Priority.Last
+		});
+		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayTip"), prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayTip"));
+		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayGlobalNotification"), prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayNotice"));
+		harmony.Patch(AccessTools.Method(typeof(HUDManager), "DisplayStatusEffect"), prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateGameplayNotice"));
+		foreach (string methodName in new string[] { "OnDeviceChange", "FillChallengeResultsStats", "ApplyPenalty" })
 		{
-			this.Patch(harmony, AccessTools.Method(typeof(HUDManager), text, null, null), "GameplayLiteralTranspiler");
+			Patch(harmony, AccessTools.Method(typeof(HUDManager), methodName), "GameplayLiteralTranspiler");
 		}
 		foreach (string methodName in new string[] { "SceneManager_OnLoad", "SceneManager_OnLoadComplete1", "FirePlayersAfterDeadlineClientRpc", "SetShipReadyToLand" })
 		{
-			this.Patch(harmony, AccessTools.Method(typeof(StartOfRound), methodName, null, null), "GameplayLiteralTranspiler");
+			Patch(harmony, AccessTools.Method(typeof(StartOfRound), methodName), "GameplayLiteralTranspiler");
 		}
-		this.Patch(harmony, AccessTools.Method(typeof(HUDManager), "DisplayNewScrapFound", null, null), "GameplayScrapTranspiler");
-		this.Patch(harmony, AccessTools.Method(typeof(HUDManager), "SetPlayerLevel", null, null), "GameplayRankTranspiler");
-		this.PatchStateMachine(harmony, typeof(HUDManager), "SetPlayerLevelSmoothly", "GameplayRankTranspiler");
-		this.PatchStateMachine(harmony, typeof(StartOfRound), "waitingForOtherPlayersToRevive", "GameplayLiteralTranspiler");
+		Patch(harmony, AccessTools.Method(typeof(HUDManager), "DisplayNewScrapFound"), "GameplayScrapTranspiler");
+		Patch(harmony, AccessTools.Method(typeof(HUDManager), "SetPlayerLevel"), "GameplayRankTranspiler");
+		PatchStateMachine(harmony, typeof(HUDManager), "SetPlayerLevelSmoothly", "GameplayRankTranspiler");
+		PatchStateMachine(harmony, typeof(StartOfRound), "waitingForOtherPlayersToRevive", "GameplayLiteralTranspiler");
 	}
 
 	private static string TranslateVanillaGameplayText(string text)
@@ -257,44 +255,44 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			return text;
 		}
-		string text2;
-		if (ScrapDisplayPlugin.VanillaGameplayLabels.TryGetValue(text, out text2))
+		string translated;
+		if (VanillaGameplayLabels.TryGetValue(text, out translated))
 		{
-			return text2;
+			return translated;
 		}
-		string text3 = text.Replace("\\n", "\n").Replace("\r\n", "\n").Trim();
-		if (ScrapDisplayPlugin.VanillaGameplayLabels.TryGetValue(text3, out text2))
+		string normalized = text.Replace("\\n", "\n").Replace("\r\n", "\n").Trim();
+		if (VanillaGameplayLabels.TryGetValue(normalized, out translated))
 		{
-			return text2;
+			return translated;
 		}
-		Match match = ScrapDisplayPlugin.NewJournalNotice.Match(text3);
+		Match match = NewJournalNotice.Match(normalized);
 		if (match.Success)
 		{
-			string value = match.Groups[1].Value;
-			ScrapDisplayPlugin.TerminalLoreEntry loreEntry = ScrapDisplayPlugin.FindLoreEntry(null, value);
-			return "기록 발견: '" + ((loreEntry != null) ? loreEntry.Title : value) + "'";
+			string title = match.Groups[1].Value;
+			TerminalLoreEntry loreEntry = FindLoreEntry(null, title);
+			return "기록 발견: '" + (loreEntry != null ? loreEntry.Title : title) + "'";
 		}
-		match = ScrapDisplayPlugin.FeverStatus.Match(text3);
+		match = FeverStatus.Match(normalized);
 		if (match.Success)
 		{
 			return "고열 감지!\n체온 " + match.Groups[1].Value + "°F에 도달";
 		}
-		match = ScrapDisplayPlugin.FilterStatus.Match(text3);
+		match = FilterStatus.Match(normalized);
 		if (match.Success)
 		{
 			return "건강 위험!\n공기 필터가 미립자를 감당하지 못합니다.\n\n필터 상태: " + match.Groups[1].Value + "%";
 		}
-		match = ScrapDisplayPlugin.WesleyFilterBlockage.Match(text3);
+		match = WesleyFilterBlockage.Match(normalized);
 		if (match.Success)
 		{
 			return "건강 위험!\n\n공기 필터에서 이물질 감지\n\n필터 막힘: " + match.Groups[1].Value + "%";
 		}
-		match = ScrapDisplayPlugin.WesleyItemUses.Match(text3);
+		match = WesleyItemUses.Match(normalized);
 		if (match.Success)
 		{
 			return "남은 사용 횟수: " + match.Groups[1].Value + "회";
 		}
-		match = ScrapDisplayPlugin.DisplayedSeed.Match(text3);
+		match = DisplayedSeed.Match(normalized);
 		if (match.Success)
 		{
 			return "랜덤 시드: " + match.Groups[1].Value;
@@ -308,48 +306,48 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			return text;
 		}
-		return ScrapDisplayPlugin.GameplayReportLine.Replace(text, (Match match) => match.Groups["lead"].Value + ScrapDisplayPlugin.TranslateVanillaGameplayText(match.Groups["body"].Value));
+		return GameplayReportLine.Replace(text, match => match.Groups["lead"].Value + TranslateVanillaGameplayText(match.Groups["body"].Value));
 	}
 
 	private static string TranslateDeathReason(string reason)
 	{
-		string text;
-		if (string.IsNullOrWhiteSpace(reason) || !ScrapDisplayPlugin.DeathReasons.TryGetValue(reason.Trim(), out text))
+		string translated;
+		if (string.IsNullOrWhiteSpace(reason) || !DeathReasons.TryGetValue(reason.Trim(), out translated))
 		{
 			return reason;
 		}
-		return " " + text;
+		return " " + translated;
 	}
 
 	private static void TranslateGameplayTip(ref string __0, ref string __1)
 	{
-		__0 = ScrapDisplayPlugin.TranslateVanillaGameplayText(__0);
-		__1 = ScrapDisplayPlugin.TranslateVanillaGameplayText(__1);
+		__0 = TranslateVanillaGameplayText(__0);
+		__1 = TranslateVanillaGameplayText(__1);
 	}
 
 	private static void TranslateGameplayNotice(ref string __0)
 	{
-		__0 = ScrapDisplayPlugin.TranslateVanillaGameplayText(__0);
+		__0 = TranslateVanillaGameplayText(__0);
 	}
 
 	private static void TranslateGameplayHud(HUDManager __instance)
 	{
 		if (__instance.controlTipLines != null)
 		{
-			ScrapDisplayPlugin.TranslateControls(__instance);
+			TranslateControls(__instance);
 		}
 		foreach (Animator animator in new Animator[] { __instance.HUDAnimator, __instance.LoadingScreen, __instance.gameOverAnimator, __instance.endgameStatsAnimator, __instance.playersFiredAnimator, __instance.playerLevelBoxAnimator, __instance.reachedProfitQuotaAnimator, __instance.meteorShowerGraphicAnimator, __instance.radiationGraphicAnimator })
 		{
-			if (!(animator == null))
+			if (animator != null)
 			{
-				foreach (TMP_Text tmp_Text in animator.GetComponentsInChildren<TMP_Text>(true))
+				foreach (TMP_Text label in animator.GetComponentsInChildren<TMP_Text>(true))
 				{
-					if (!(tmp_Text == __instance.chatText) && (!(__instance.chatTextField != null) || !(tmp_Text == __instance.chatTextField.textComponent)))
+					if (label != __instance.chatText && (__instance.chatTextField == null || label != __instance.chatTextField.textComponent))
 					{
-						string text = ((tmp_Text == __instance.playerLevelText) ? ScrapDisplayPlugin.TranslateGameplayRankName(tmp_Text.text) : ScrapDisplayPlugin.TranslateVanillaGameplayText(tmp_Text.text));
-						if (tmp_Text.text != text)
+						string translated = label == __instance.playerLevelText ? TranslateGameplayRankName(label.text) : TranslateVanillaGameplayText(label.text);
+						if (label.text != translated)
 						{
-							tmp_Text.text = text;
+							label.text = translated;
 						}
 					}
 				}
@@ -359,31 +357,31 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 
 	private static IEnumerable<CodeInstruction> GameplayScrapTranspiler(IEnumerable<CodeInstruction> instructions)
 	{
-		return ScrapDisplayPlugin.ItemTranspiler(ScrapDisplayPlugin.GameplayLiteralTranspiler(instructions));
+		return ItemTranspiler(GameplayLiteralTranspiler(instructions));
 	}
 
 	private void PatchModHud(Harmony harmony)
 	{
-		this.PatchPoltergeistHud(harmony);
-		this.PatchLethalHud(harmony);
-		this.PatchGeneralImprovementsHud(harmony);
-		this.PatchAdvancedFeaturesHud(harmony);
-		this.PatchShipInteractionUi(harmony);
+		PatchPoltergeistHud(harmony);
+		PatchLethalHud(harmony);
+		PatchGeneralImprovementsHud(harmony);
+		PatchAdvancedFeaturesHud(harmony);
+		PatchShipInteractionUi(harmony);
 	}
 
 	private void PatchPoltergeistHud(Harmony harmony)
 	{
-		this.PatchModHudMethods(harmony, "PoltergeistHudTranspiler", "Poltergeist.SpectatorCamController", "UpdateControlTips");
+		PatchModHudMethods(harmony, "PoltergeistHudTranspiler", "Poltergeist.SpectatorCamController", "UpdateControlTips");
 	}
 
 	private void PatchLethalHud(Harmony harmony)
 	{
-		this.PatchModHudMethods(harmony, "LethalHudTranspiler", "LethalHUD.HUD.HUDTexts", "UpdateTexts");
+		PatchModHudMethods(harmony, "LethalHudTranspiler", "LethalHUD.HUD.HUDTexts", "UpdateTexts");
 	}
 
 	private void PatchGeneralImprovementsHud(Harmony harmony)
 	{
-		this.PatchModHudMethods(harmony, "GeneralImprovementsHudTranspiler", "GeneralImprovements.Utilities.HUDHelper", "UpdateHudTexts");
+		PatchModHudMethods(harmony, "GeneralImprovementsHudTranspiler", "GeneralImprovements.Utilities.HUDHelper", "UpdateHudTexts");
 	}
 
 	private void PatchAdvancedFeaturesHud(Harmony harmony)
@@ -393,43 +391,43 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			return;
 		}
-		this.PatchModHudMethods(harmony, "AdvancedFeaturesHudTranspiler", "AdvancedFeatures.PerformanceReport", "ShowReport");
-		harmony.Patch(AccessTools.Method(type, "ShowReport", null, null), null, new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslatePerformanceReport", null)
+		PatchModHudMethods(harmony, "AdvancedFeaturesHudTranspiler", "AdvancedFeatures.PerformanceReport", "ShowReport");
+		harmony.Patch(AccessTools.Method(type, "ShowReport"), postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslatePerformanceReport")
 		{
 			priority = Priority.Last
-		}, null, null);
-		harmony.Patch(AccessTools.Method(type, "AddPlayerNote", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateAdvancedDeathReason", null), null, null, null);
-		harmony.Patch(AccessTools.Method(type, "SetNotes", null, null), new HarmonyMethod(typeof(ScrapDisplayPlugin), "PrepareAdvancedNotes", null), null, null, null);
+		});
+		harmony.Patch(AccessTools.Method(type, "AddPlayerNote"), prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "TranslateAdvancedDeathReason"));
+		harmony.Patch(AccessTools.Method(type, "SetNotes"), prefix: new HarmonyMethod(typeof(ScrapDisplayPlugin), "PrepareAdvancedNotes"));
 	}
 
 	private static void PrepareAdvancedNotes(ref string __0)
 	{
-		__0 = ScrapDisplayPlugin.PrepareAdvancedReportNotes(__0);
+		__0 = PrepareAdvancedReportNotes(__0);
 	}
 
 	private static IEnumerable<CodeInstruction> PoltergeistHudTranspiler(IEnumerable<CodeInstruction> instructions)
 	{
-		return ScrapDisplayPlugin.ScopedGameplayTranspiler(instructions, ScrapDisplayPlugin.PoltergeistHudTranslations.Scope);
+		return ScopedGameplayTranspiler(instructions, PoltergeistHudTranslations.Scope);
 	}
 
 	private static IEnumerable<CodeInstruction> LethalHudTranspiler(IEnumerable<CodeInstruction> instructions)
 	{
-		return ScrapDisplayPlugin.ScopedGameplayTranspiler(instructions, ScrapDisplayPlugin.LethalHudTranslations.Scope);
+		return ScopedGameplayTranspiler(instructions, LethalHudTranslations.Scope);
 	}
 
 	private static IEnumerable<CodeInstruction> GeneralImprovementsHudTranspiler(IEnumerable<CodeInstruction> instructions)
 	{
-		return ScrapDisplayPlugin.ScopedGameplayTranspiler(instructions, ScrapDisplayPlugin.GeneralImprovementsHudTranslations.Scope);
+		return ScopedGameplayTranspiler(instructions, GeneralImprovementsHudTranslations.Scope);
 	}
 
 	private static IEnumerable<CodeInstruction> AdvancedFeaturesHudTranspiler(IEnumerable<CodeInstruction> instructions)
 	{
-		return ScrapDisplayPlugin.ScopedGameplayTranspiler(instructions, ScrapDisplayPlugin.AdvancedFeaturesHudTranslations.Scope);
+		return ScopedGameplayTranspiler(instructions, AdvancedFeaturesHudTranslations.Scope);
 	}
 
 	private static void FormatSaveFileSlot(SaveFileUISlot __instance)
 	{
-		ScrapDisplayPlugin.TranslateMenuTree(__instance.gameObject, null);
+		TranslateMenuTree(__instance.gameObject, null);
 		__instance.fileStatsText.text = Regex.Replace(__instance.fileStatsText.text, "(?m)^Days: (\\d+)$", "진행 일수: $1");
 	}
 
@@ -440,11 +438,11 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			return;
 		}
-		foreach (string text in methods)
+		foreach (string methodName in methods)
 		{
-			this.Patch(harmony, AccessTools.Method(type, text, null, null), transpiler);
+			Patch(harmony, AccessTools.Method(type, methodName), transpiler);
 		}
-		this.Logger.LogInfo(typeName + " HUD texts: Korean literals enabled.");
+		Logger.LogInfo(typeName + " HUD texts: Korean literals enabled.");
 	}
 
 	private static string RenderFormatterTitle(object header, string title, int width)
@@ -454,17 +452,17 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 
 	private static string RenderFormatterTitleWithDetails(object header, string title, int width, Dictionary<int, string> details)
 	{
-		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder("\n  ");
-		stringBuilder.AppendLine(title);
+		System.Text.StringBuilder output = new System.Text.StringBuilder("\n  ");
+		output.AppendLine(title);
 		for (int i = 0; i < details.Count; i++)
 		{
-			string text;
-			if (details.TryGetValue(i, out text) && !string.IsNullOrWhiteSpace(text))
+			string detail;
+			if (details.TryGetValue(i, out detail) && !string.IsNullOrWhiteSpace(detail))
 			{
-				stringBuilder.Append("  ").AppendLine(ScrapDisplayPlugin.TranslateFormatterDetail(text));
+				output.Append("  ").AppendLine(TranslateFormatterDetail(detail));
 			}
 		}
-		return stringBuilder.AppendLine().ToString();
+		return output.AppendLine().ToString();
 	}
 
 	private static string TranslateFormatterDetail(string detail)
@@ -473,13 +471,13 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
 		{
 			return detail;
 		}
-		int num = detail.IndexOf(':');
-		string text = detail.Substring(num + 1);
-		text = Regex.Replace(text, "(?<![A-Za-z0-9_<=])(?:[A-Za-z]+)(?![A-Za-z0-9_>])", delegate(Match match)
+		int colon = detail.IndexOf(':');
+		string options = detail.Substring(colon + 1);
+		options = Regex.Replace(options, "(?<![A-Za-z0-9_<=])(?:[A-Za-z]+)(?![A-Za-z0-9_>])", match =>
 		{
-			string text2;
-			return ScrapDisplayPlugin.TerminalUtilsOptions.TryGetValue(((Capture)match).Value, out text2) ? text2 : ((Capture)match).Value;
+			string option;
+			return TerminalUtilsOptions.TryGetValue(match.Value, out option) ? option : match.Value;
 		});
-		return detail.Substring(0, num + 1) + text;
+		return detail.Substring(0, colon + 1) + options;
 	}
 }
