@@ -403,7 +403,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         InitializeEventAudioSubtitles(harmony);
         harmony.Patch(AccessTools.Method(typeof(HUDManager), "Update"),
             postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(UpdateVideoSubtitlesFromHud)));
-        Logger.LogInfo("Quaroren subtitles: runtime r35-berunah-audio; HUD Update hook installed.");
+        Logger.LogInfo("Quaroren subtitles: HUD Update hook installed.");
         Type loader = AccessTools.TypeByName("WesleyMoonScripts.Components.LevelCassetteLoader");
         if (loader == null)
         {

@@ -383,19 +383,19 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         for (string row; (row = reader.ReadLine()) != null;)
         {
             if (row.Length == 0 || row[0] == '#') continue;
-            string[] f = row.Split(new[] { '\t' }, 4);
-            string text = f[3].Replace("\\n", "\n");
-            TerminalLoreEntry translated;
-            if (f[3].StartsWith("@", System.StringComparison.Ordinal))
+            string[] cells = row.Split(new[] { '\t' }, 4);
+            string text = cells[3].Replace("\\n", "\n");
+            TerminalLoreEntry source;
+            if (cells[3].StartsWith("@", System.StringComparison.Ordinal))
             {
-                translated = LoreByAsset[f[3].Substring(1)];
-                text = translated.Text;
-                if (text.StartsWith(translated.Title, System.StringComparison.Ordinal))
-                    text = f[2] + text.Substring(translated.Title.Length);
+                source = LoreByAsset[cells[3].Substring(1)];
+                text = source.Text;
+                if (text.StartsWith(source.Title, System.StringComparison.Ordinal))
+                    text = cells[2] + text.Substring(source.Title.Length);
             }
-            var entry = new TerminalLoreEntry(f[2], text);
-            LoreByAsset.Add(f[0], entry);
-            foreach (string english in f[1].Split('/'))
+            var entry = new TerminalLoreEntry(cells[2], text);
+            LoreByAsset.Add(cells[0], entry);
+            foreach (string english in cells[1].Split('/'))
                 LoreByEnglishTitle[english] = entry;
         }
     }
@@ -467,9 +467,9 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         if (string.IsNullOrEmpty(detail)) return detail;
         if (WesleyScanLabels.TryGetValue(detail.Trim(), out string mapped)) return mapped;
         if (!isEnemy) return detail;
-        string pure = detail.Trim();
-        if (string.Equals(pure, "[DANGER]", System.StringComparison.OrdinalIgnoreCase)) return "[위험]";
-        if (string.Equals(pure, "Unknown Entity", System.StringComparison.OrdinalIgnoreCase)) return "정체불명의 개체";
+        string trimmed = detail.Trim();
+        if (string.Equals(trimmed, "[DANGER]", System.StringComparison.OrdinalIgnoreCase)) return "[위험]";
+        if (string.Equals(trimmed, "Unknown Entity", System.StringComparison.OrdinalIgnoreCase)) return "정체불명의 개체";
         if (detail.StartsWith("Cause of death:", System.StringComparison.OrdinalIgnoreCase))
             return "사망 원인:" + TranslateDeathReason(detail.Substring("Cause of death:".Length));
         return detail;
@@ -482,17 +482,17 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         string core = (keySuffix.Success ? text[..keySuffix.Index] : text).Trim();
         System.Text.RegularExpressions.Match progress = InteractionProgressSuffix.Match(core);
         if (progress.Success) core = core[..progress.Index];
-        if (!WesleyInteractionNames.TryGetValue(core, out string area))
+        if (!WesleyInteractionNames.TryGetValue(core, out string label))
         {
             System.Text.RegularExpressions.Match numbered = NumberedInteraction.Match(core);
             if (!numbered.Success) return text;
             string number = numbered.Groups["number"].Value;
-            area = numbered.Groups["action"].Value.ToLowerInvariant() switch
+            label = numbered.Groups["action"].Value.ToLowerInvariant() switch
             {
                 "insert" => number + " 입력", "floor" => number + "층", _ => "웨이브 " + number + " 시작"
             };
         }
-        return area + progress.Value + keySuffix.Value;
+        return label + progress.Value + keySuffix.Value;
     }
 
     private static string TranslateScanEntityName(string name)

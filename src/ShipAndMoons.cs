@@ -301,19 +301,19 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
             if (!warning && !oldred && !berunah && !empra && !filitrios) continue;
             foreach (TMP_Text label in root.GetComponentsInChildren<TMP_Text>(true))
             {
-                string ro = label.text ?? "";
-                string text = ro;
-                if (warning) { if (!DistressSignalText.TryGetValue(ro, out text)) continue; }
-                else if (berunah) { if (!BerunahCutsceneText.TryGetValue(ro, out text)) continue; }
-                else if (empra && label.name == "LowO2Warning" && ro == "ALERT!") text = "경고!";
-                else if (filitrios && label.name == "doorHydraulics" && ro == "DOOR POWER:") text = StatusText[ro];
+                string original = label.text ?? "";
+                string text = original;
+                if (warning) { if (!DistressSignalText.TryGetValue(original, out text)) continue; }
+                else if (berunah) { if (!BerunahCutsceneText.TryGetValue(original, out text)) continue; }
+                else if (empra && label.name == "LowO2Warning" && original == "ALERT!") text = "경고!";
+                else if (filitrios && label.name == "doorHydraulics" && original == "DOOR POWER:") text = StatusText[original];
                 else if (oldred && (label.name.StartsWith("LogText", StringComparison.Ordinal) || label.name.StartsWith("Quote", StringComparison.Ordinal)))
                 {
-                    string[] lines = ro.Split('\n');
+                    string[] lines = original.Split('\n');
                     for (int i = 0; i < lines.Length; i++) if (OldredScreenText.TryGetValue(lines[i], out string line)) lines[i] = line;
                     text = string.Join("\n", lines);
                 }
-                if (text != ro) SetWesleySceneText(label, text, hudFont);
+                if (text != original) SetWesleySceneText(label, text, hudFont);
             }
         }
     }

@@ -26,10 +26,10 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
     void Awake() {
         instance = this;
         using(Stream stream = base.GetType().Assembly.GetManifestResourceStream("MoonDescriptions.tsv"))
-        using(var reader = (TextReader) new StreamReader(stream)) {
-            string item;
-            while ((item = reader.ReadLine()) != null) {
-                string[] parts = item.Split(new[] {
+        using(var reader = new StreamReader(stream)) {
+            string line;
+            while ((line = reader.ReadLine()) != null) {
+                string[] parts = line.Split(new[] {
                     '\t'
                 }, 3);
                 if (parts.Length >= 2)
@@ -51,7 +51,7 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
         hudKeys.Sort((left, right) => right.Length.CompareTo(left.Length));
         hudPattern = new Regex("(?<![A-Za-z])(?:" + string.Join("|", hudKeys.ConvertAll(Regex.Escape).ToArray()) + ")(?![A-Za-z])", RegexOptions.Compiled);
         using(Stream stream = base.GetType().Assembly.GetManifestResourceStream("ScrapNames.tsv"))
-        using(var reader = (TextReader) new StreamReader(stream)) {
+        using(var reader = new StreamReader(stream)) {
             string line;
             while ((line = reader.ReadLine()) != null) {
                 string[] cells = line.Split('\t');
@@ -157,9 +157,9 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
         PatchWesleyStoryLogTitles(harmony);
         PatchWesleySceneUi(harmony);
         PatchModHud(harmony);
-        MethodInfo games = AccessTools.Method(typeof(StartOfRound), "Start");
-        if (games != null)
-            harmony.Patch(games, postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(CheckRegisteredScrap)));
+        MethodInfo roundStart = AccessTools.Method(typeof(StartOfRound), "Start");
+        if (roundStart != null)
+            harmony.Patch(roundStart, postfix: new HarmonyMethod(typeof(ScrapDisplayPlugin), nameof(CheckRegisteredScrap)));
         Type crafting = AccessTools.TypeByName("WesleysInteriorTools.Features.FactoryCraftingStation");
         if (crafting != null) {
             Patch(harmony, AccessTools.Method(crafting, "UpdateSelectedItemClientRpc"), nameof(RecipeTranspiler));
@@ -219,10 +219,10 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
 
     IEnumerator ReportRegisteredScrap(StartOfRound round) {
         yield return new WaitForSeconds(5);
-        string names = Names.Keys.FirstOrDefault(name =>
+        string missing = Names.Keys.FirstOrDefault(name =>
             round.allItemsList.itemsList.All(item => item.itemName != name));
-        Logger.LogInfo(names == null ? "Scrap names aligned." :
-            "Scrap name alignment changed; check " + names + ".");
+        Logger.LogInfo(missing == null ? "Scrap names aligned." :
+            "Scrap name alignment changed; check " + missing + ".");
     }
 
     static string TranslatedName(Item item) {
@@ -248,10 +248,10 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin {
     static IEnumerable<CodeInstruction> TerminalTextTranspiler(IEnumerable<CodeInstruction> instructions) {
         foreach (var instruction in instructions) {
             yield return instruction;
-            MethodInfo logic = instruction.Calls(typeof(Terminal).GetMethod("TextPostProcess")) ? typeof(ScrapDisplayPlugin).GetMethod(nameof(TranslateTerminalText), BindingFlags.Static | BindingFlags.NonPublic) : null;
-            if (logic != null) {
+            MethodInfo translator = instruction.Calls(typeof(Terminal).GetMethod("TextPostProcess")) ? typeof(ScrapDisplayPlugin).GetMethod(nameof(TranslateTerminalText), BindingFlags.Static | BindingFlags.NonPublic) : null;
+            if (translator != null) {
                 yield return new CodeInstruction(OpCodes.Ldarg_1);
-                yield return new CodeInstruction(OpCodes.Call, logic);
+                yield return new CodeInstruction(OpCodes.Call, translator);
             }
         }
     }

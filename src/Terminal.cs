@@ -106,8 +106,8 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
     {
         foreach (CodeInstruction instruction in instructions)
         {
-            bool recipeUpgrade = instruction.Calls(AccessTools.PropertySetter(typeof(TMP_Text), "text"));
-            if (recipeUpgrade)
+            bool setsText = instruction.Calls(AccessTools.PropertySetter(typeof(TMP_Text), "text"));
+            if (setsText)
             {
                 var call = new CodeInstruction(OpCodes.Call, AccessTools.DeclaredMethod(typeof(ScrapDisplayPlugin), "TranslateRecipe"));
                 yield return call;
@@ -289,8 +289,8 @@ public sealed partial class ScrapDisplayPlugin : BaseUnityPlugin
         }
         if (verb == "route" || verb == "view") return request;
         if (verb.Length == 0) verb = "buy";
-        string product2 = ResolveTerminalNoun(keywords, verb, noun, false);
-        return product2 == null ? request : verb + " " + product2 + (amount.Length == 0 ? "" : " " + amount);
+        string productWord = ResolveTerminalNoun(keywords, verb, noun, false);
+        return productWord == null ? request : verb + " " + productWord + (amount.Length == 0 ? "" : " " + amount);
     }
 
     private static string ResolveTerminalNoun(TerminalKeyword[] keywords, string verb, string noun, bool moon)
